@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts.EntityComponents
+{
+	/// <summary>
+	/// Empty; CombatRelatedModels.cs imports this namespace.
+	/// </summary>
+	class Models
+	{
+	}
+}

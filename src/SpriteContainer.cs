@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SpriteContainer : ScriptableObject
+{
+    public List<Sprite> AllSprites;
+    private string _objectName = "SpriteContainer";
+
+    public void AddSprites(List<Sprite> _allSprites)
+    {
+        // Keeps the caller's list itself rather than a copy.
+        AllSprites = _allSprites;
+    }
+
+    public List<Sprite> GetSprites()
+    {
+        return AllSprites;
+    }
+}

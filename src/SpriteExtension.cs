@@ -1,0 +1,19 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class SpriteExtension
+{
+  public static void SetSprite(this SpriteRenderer sprite, string spriteName)
+  {
+    // Names must match exactly. An unknown name leaves the renderer with no sprite, because
+    // FirstOrDefault gives null.
+    sprite.sprite = Reg.Instance.SpriteResources.FirstOrDefault(q => q.name == spriteName);
+  }
+
+  public static void SetSprite(this Image sprite, string spriteName)
+  {
+    sprite.sprite = Reg.Instance.SpriteResources.FirstOrDefault(q => q.name == spriteName);
+  }
+
+}
