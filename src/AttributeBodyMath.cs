@@ -608,11 +608,11 @@ public static class AttributeBodyMath
     /// <param name="attributes"></param>
     /// <returns></returns>
     public static Dictionary<int, int> AddSocketValuesToAttributes(ModelData_Character character, Dictionary<int, int> attributes) {
-        // The socket values overwrite slots by the GemSocketType values, rather than adding to
+        // The socket values overwrite the bonus attribute slots, rather than adding to
         // them.
-        attributes[(int)GemSocketType.ATTACK] = character.AttackSocketPower;
-        attributes[(int)GemSocketType.DEFENCE] = character.DefenceSocketPower;
-        attributes[(int)GemSocketType.HEALTH] = character.HealthSocketPower;
+        attributes[(int)Constants.Attributes.BonusAttack] = character.AttackSocketPower;
+        attributes[(int)Constants.Attributes.BonusDefence] = character.DefenceSocketPower;
+        attributes[(int)Constants.Attributes.BonusHealth] = character.HealthSocketPower;
         // Skill level is never reported below 1.
         attributes[6] = Mathf.Max(character.SkillLevel, 1);
 
@@ -629,13 +629,13 @@ public static class AttributeBodyMath
         int value = 0;
         // Each socket adds at most 10 attack, 15 defence or 20 health. An unknown socket type
         // gives 0.
-        if (socketType == (int)GemSocketType.ATTACK) {
+        if (socketType == (int)Constants.Attributes.BonusAttack) {
             value = (numberOfSockets * 10);
         }
-        if (socketType == (int)GemSocketType.DEFENCE) {
+        if (socketType == (int)Constants.Attributes.BonusDefence) {
             value = (numberOfSockets * 15);
         }
-        if (socketType == (int)GemSocketType.HEALTH) {
+        if (socketType == (int)Constants.Attributes.BonusHealth) {
             value = (numberOfSockets * 20);
         }
 

@@ -97,7 +97,7 @@ public class BallLineTracker : MonoBehaviour
                 var gameBall = playingObject.GetComponent<GameBall>();
                 if (gameBall.IsInteractable())
                 {
-                    gameBall.OnInputClick();
+                    gameBall.OnInputClick(1);
 
                     // Recording the first ball stops the drag branch below from treating it as a
                     // backtrack on the same frame.

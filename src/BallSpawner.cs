@@ -146,7 +146,7 @@ public class BallSpawner : MonoBehaviour {
         magicBall.gameObject.SetActive(true);
         // Receives the cleared chain length, which the skill ball uses for its setup.
         magicBall.GetComponent<GameBall>().SetBallSkill(numberCleared);
-        magicBall.GetComponent<GameBall>().SetInteractable();
+        magicBall.GetComponent<GameBall>().SetInteractable(true);
 
 
         magicBall.transform.position = position;

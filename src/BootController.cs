@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using Mad2D;
 
 /// <summary>
 /// Persistent scene loader: a per-frame state machine that loads the requested scene, then frees

@@ -33,7 +33,7 @@ public static class CharacterEvolutionMath
 			float num3 = 1f;
 
 			if (
-				material.CharacterModel.CharacterClass == Constants.CHARACTER_CLASS_EMPOWERED
+				material.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial
 			)
 			{
 				num2 += (1000 * material.CharacterModel.HiddenTier);
@@ -133,9 +133,9 @@ public static class CharacterEvolutionMath
 			.Where(q =>
 				 q.HiddenTier <= rewardTier
 				 && q.Rarity <= maxRewardRarity
-				 && q.CharacterClass != Constants.CHARACTER_CLASS_RAID
-				 && q.CharacterClass != Constants.CHARACTER_CLASS_EMPOWERED
-				 && q.CharacterClass != Constants.CHARACTER_CLASS_ULTIMATE
+				 && q.CharacterClass != Constants.CharacterClasses.EvolutionMaterial
+				 && q.CharacterClass != Constants.CharacterClasses.ExperienceMaterial
+				 && q.CharacterClass != Constants.CharacterClasses.SocketMaterial
 			)
 			.ToList();
 
@@ -146,9 +146,9 @@ public static class CharacterEvolutionMath
 		{
 			List<Model_Character> allSuperCharges = allCharacters
 				.Where(q =>
-					q.CharacterClass == Constants.CHARACTER_CLASS_RAID
-					|| q.CharacterClass == Constants.CHARACTER_CLASS_EMPOWERED
-					|| q.CharacterClass == Constants.CHARACTER_CLASS_ULTIMATE
+					q.CharacterClass == Constants.CharacterClasses.EvolutionMaterial
+					|| q.CharacterClass == Constants.CharacterClasses.ExperienceMaterial
+					|| q.CharacterClass == Constants.CharacterClasses.SocketMaterial
 				)
 				.ToList();
 
@@ -257,17 +257,17 @@ public static class CharacterEvolutionMath
 		// other attribute gives 1.
 		switch (attributeType)
 		{
-			case Constants.CHARACTER_ATTR_FLAGS_ATK:
+			case Constants.Attributes.Attack:
 				int atkValue = GetRandomAmountFromDistributionPool(numberOfLuckMats, 10);
 				int atk = 11 - atkValue;
 				result = atk;
 				break;
-			case Constants.CHARACTER_ATTR_FLAGS_DEF:
+			case Constants.Attributes.Defence:
 				int defValue = GetRandomAmountFromDistributionPool(numberOfLuckMats, 7);
 				int def = 8 - defValue;
 				result = def;
 				break;
-			case Constants.CHARACTER_ATTR_FLAGS_SPEED:
+			case Constants.Attributes.Health:
 				int speedValue = GetRandomAmountFromDistributionPool(numberOfLuckMats, 15);
 				int speed = 16 - speedValue;
 				result = speed;
@@ -322,7 +322,7 @@ public static class CharacterEvolutionMath
 		int colourWeighting = 100;
 		int baseWeighting = 1;
 
-		int rainbowCount = materials.Count(q => q.CharacterModel.CharacterClass == Constants.CHARACTER_CLASS_EMPOWERED && q.CharacterModel.CharacterColour == Constants.CHARACTER_COLOUR_RAINBOW);
+		int rainbowCount = materials.Count(q => q.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial && q.CharacterModel.CharacterColour == Constants.ElementColours.Rainbow);
 
 		for (int i = 0; i < rainbowCount; i++)
 		{
@@ -343,15 +343,15 @@ public static class CharacterEvolutionMath
 
 		if (roll <= baseWeighting)
 		{
-			result = Constants.FUSION_TYPE_RAINBOW;
+			result = Constants.FusionResultTypes.Super;
 		}
 		else if (roll <= colourWeighting)
 		{
-			result = Constants.FUSION_TYPE_GOOD;
+			result = Constants.FusionResultTypes.Great;
 		}
 		else
 		{
-			result = Constants.FUSION_TYPE_BAD;
+			result = Constants.FusionResultTypes.Good;
 		}
 
 		return result;
@@ -363,10 +363,10 @@ public static class CharacterEvolutionMath
 
 		switch (fusionType)
 		{
-			case Constants.FUSION_TYPE_GOOD:
+			case Constants.FusionResultTypes.Great:
 				result = Mathf.RoundToInt(experience * 1.5f);
 				break;
-			case Constants.FUSION_TYPE_RAINBOW:
+			case Constants.FusionResultTypes.Super:
 				result = Mathf.RoundToInt(experience * 2.0f);
 				break;
 			default:

@@ -1,9 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Mad2D;
-using Mad2D.Charm.UI.PageManager;
-using Data;
-using Repository;
 
 /// <summary>
 /// Per-scene controller for the character menu, reachable through a static Instance.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Diagnostics;
-using Repository;
 
 [Serializable]
 public class Model_Attribute

@@ -144,12 +144,12 @@ public class GameManager : MonoBehaviour {
                     alreadyCreatedAttackSlot = true;
                     AttackQueueInfo regularAttack = new AttackQueueInfo();
                     // A purple line also regenerates mana.
-                    if (message.BallColourDestroyed == (int)GemType.Purple)
+                    if (message.BallColourDestroyed == Constants.ElementColours.Heart)
                     {
-                        regularAttack.AttackType = (int)AttackType.RegularDamageWithManaRegen;
+                        regularAttack.AttackType = Constants.AttackTypes.HealGem;
                     } else
                     {
-                        regularAttack.AttackType = (int)AttackType.RegularDamage;
+                        regularAttack.AttackType = Constants.AttackTypes.RegularAttack;
                     }
 
                     regularAttack.GemColour = message.BallColourDestroyed;
@@ -166,7 +166,7 @@ public class GameManager : MonoBehaviour {
                 if (message.GameBallsInLine[i].GetSkillBallActivated())
                 {
                     AttackQueueInfo skillAttack = new AttackQueueInfo();
-                    skillAttack.AttackType = (int)AttackType.GoldSkill;
+                    skillAttack.AttackType = Constants.AttackTypes.SkillGemAttack;
                     skillAttack.GemColour = message.BallColourDestroyed;
                     skillAttack.IsSkillGem = true;
                     skillAttack.SkillBallSize =  message.GameBallsInLine[i].GetSkillBallSize();

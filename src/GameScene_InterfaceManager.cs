@@ -458,7 +458,7 @@ public class GameScene_InterfaceManager : MonoBehaviour
         if (attack.AttackType == 2) // Healing
         {
             attackPanelRect.GetComponent<AttackQueueItem>().SetHealIcon();
-            attackPanelRect.GetComponent<AttackQueueItem>().SetAttackColor((int)Constants.TypeColour.Heal);
+            attackPanelRect.GetComponent<AttackQueueItem>().SetAttackColor(Constants.ElementColours.Heart);
         }
         else
         {
@@ -615,7 +615,7 @@ public class GameScene_InterfaceManager : MonoBehaviour
 
         if (attackQueueInfo.AttackType == 2) // Healing
         {
-            attackPanelRect.GetComponent<AttackQueueItem_Compact>().SetAttackColor((int)Constants.TypeColour.Heal);
+            attackPanelRect.GetComponent<AttackQueueItem_Compact>().SetAttackColor(Constants.ElementColours.Heart);
         }
         else
         {

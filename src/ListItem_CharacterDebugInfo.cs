@@ -32,8 +32,8 @@ public class ListItem_CharacterDebugInfo : MonoBehaviour
     {
         // Same inputs apart from level, so the two columns show the growth from level 1 to max
         // level.
-        System.Collections.Generic.Dictionary<int, int> minAttributes = AttributeBodyMath.GetAttributes(1, character.MaxLevel, character.EvolutionLevel, character.CharacterClass, (Constants.CharacterColourType)character.CharacterColour, character.HiddenTier);
-        System.Collections.Generic.Dictionary<int, int> maxAttributes = AttributeBodyMath.GetAttributes(character.MaxLevel, character.MaxLevel, character.EvolutionLevel, character.CharacterClass, (Constants.CharacterColourType)character.CharacterColour, character.HiddenTier);
+        System.Collections.Generic.Dictionary<int, int> minAttributes = AttributeBodyMath.GetAttributes(1, character.MaxLevel, character.EvolutionLevel, character.CharacterClass, character.CharacterColour, character.HiddenTier);
+        System.Collections.Generic.Dictionary<int, int> maxAttributes = AttributeBodyMath.GetAttributes(character.MaxLevel, character.MaxLevel, character.EvolutionLevel, character.CharacterClass, character.CharacterColour, character.HiddenTier);
 
         CharacterIcon.SetSprite("character_icon_" + character.SpriteIndex);
                 
@@ -46,12 +46,12 @@ public class ListItem_CharacterDebugInfo : MonoBehaviour
         TextAlignment.text = ((Constants.CharacterColourType)character.CharacterColour).ToString();
         TextLevelMaxLabel.text = "Lvl. " + character.MaxLevel;
         // A missing attribute key shows as 0, from the default KeyValuePair.
-        Text_Min_HP.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.AttributeType.HP).Value.ToString();
-        Text_Min_Attack.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.AttributeType.Strength).Value.ToString();
-        Text_Min_Defence.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.AttributeType.Defence).Value.ToString();
-        Text_Max_HP.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.AttributeType.HP).Value.ToString();
-        Text_Max_Attack.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.AttributeType.Strength).Value.ToString();
-        Text_Max_Defence.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.AttributeType.Defence).Value.ToString();
+        Text_Min_HP.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Health).Value.ToString();
+        Text_Min_Attack.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Attack).Value.ToString();
+        Text_Min_Defence.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Defence).Value.ToString();
+        Text_Max_HP.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Health).Value.ToString();
+        Text_Max_Attack.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Attack).Value.ToString();
+        Text_Max_Defence.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Defence).Value.ToString();
 
 
 

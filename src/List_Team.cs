@@ -194,14 +194,14 @@ public class List_Team : MonoBehaviour
 
                 // Each total is the sum of an attribute and its boost; a key missing from the
                 // dictionary adds 0.
-                attributePowerHealth += attributeValues.FirstOrDefault(q => q.Key == AttributeBodyMath.Att_PowerHealthCurrent_0).Value;
-                attributePowerHealth += attributeValues.FirstOrDefault(q => q.Key == AttributeBodyMath.Att_AHBoost_3).Value;
+                attributePowerHealth += attributeValues.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value;
+                attributePowerHealth += attributeValues.FirstOrDefault(q => q.Key == Constants.Attributes.BonusHealth).Value;
 
-                attributePowerAttack += attributeValues.FirstOrDefault(q => q.Key == AttributeBodyMath.Att_PowerAttackActive_1).Value;
-                attributePowerAttack += attributeValues.FirstOrDefault(q => q.Key == AttributeBodyMath.Att_APBoost_4).Value;
+                attributePowerAttack += attributeValues.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value;
+                attributePowerAttack += attributeValues.FirstOrDefault(q => q.Key == Constants.Attributes.BonusAttack).Value;
 
-                attributePowerDefence += attributeValues.FirstOrDefault(q => q.Key == AttributeBodyMath.Att_PowerDefenseActive_2).Value;
-                attributePowerDefence += attributeValues.FirstOrDefault(q => q.Key == AttributeBodyMath.Att_DPBoost_5).Value;
+                attributePowerDefence += attributeValues.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value;
+                attributePowerDefence += attributeValues.FirstOrDefault(q => q.Key == Constants.Attributes.BonusDefence).Value;
             }
         }
 

@@ -63,7 +63,7 @@ public class Page_Characters_CharacterDetail : BaseNavigationPage
 
         // Artefact, Transformer and Tool classes have no evolution chain and cannot be enhanced,
         // socketed or evolved.
-        if (assignedCharacter.CharacterModel.CharacterClass == (int)eCharacterClass.Artefact || assignedCharacter.CharacterModel.CharacterClass == (int)eCharacterClass.Transformer || assignedCharacter.CharacterModel.CharacterClass == (int)eCharacterClass.Tool) {
+        if (assignedCharacter.CharacterModel.CharacterClass == Constants.CharacterClasses.EvolutionMaterial || assignedCharacter.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial || assignedCharacter.CharacterModel.CharacterClass == Constants.CharacterClasses.SocketMaterial) {
             EvolutionPanel1.gameObject.SetActive(false);
             EvolutionPanel2.gameObject.SetActive(false);
             EvolutionPanel3.gameObject.SetActive(false);

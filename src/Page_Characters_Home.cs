@@ -21,10 +21,10 @@ public sealed class Page_Characters_Home : BaseNavigationPage
     public RectTransform TopPanelSortCharacters;
     Transform _referralPage;
     /// <summary>
-    /// Holds an eCharacterActionTypes value as int; it resets to CharacterDetail whenever the page
+    /// Holds a Constants.CharacterListActionTypes value as int; it resets to CharacterDetail whenever the page
     /// hides.
     /// </summary>
-    int _currentActionType = (int)eCharacterActionTypes.CharacterDetail;
+    int _currentActionType = Constants.CharacterListActionTypes.ViewCharacterDetails;
 
     // Grid Layout
     [Header("Grid Layout")]
@@ -50,19 +50,19 @@ public sealed class Page_Characters_Home : BaseNavigationPage
 
         // Detail mode hides instructions and shows sorting; other modes keep whatever
         // SetCharacterListInstructions set.
-        if (_currentActionType == (int)eCharacterActionTypes.CharacterDetail) {
+        if (_currentActionType == Constants.CharacterListActionTypes.ViewCharacterDetails) {
             InstructionsPanel.gameObject.SetActive(false);
             TopPanelSortCharacters.gameObject.SetActive(true);
 
             NavigationAnimations.OnAppear_SlideTopBarAndPanelIntoView(TopPanel, ContentPanel, this.transform);
-        } else if (_currentActionType == (int)eCharacterActionTypes.Battle_TeamEditing) {
+        } else if (_currentActionType == Constants.CharacterListActionTypes.ConfirmCharacterSwitch) {
             // Transition Animation
             NavigationAnimations.OnAppear_SlideTopBarAndTextFadeIntoView(TopPanel, ContentPanel, this.transform, TopPanelPageTitle);
-        } else if (_currentActionType == (int)eCharacterActionTypes.Labs_Evolve ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Enhance ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Enhance_AddMaterial ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Socket_AddMaterial ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Socket) {
+        } else if (_currentActionType == Constants.CharacterListActionTypes.SelectCharacterToEvolve ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectCharacterToEnhance ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectEnhanceMaterials ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectSocketMaterials ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectCharacterToSocket) {
             NavigationAnimations.OnAppear_SlideTopBarAndPanelIntoView(TopPanel, ContentPanel, this.transform);
         }
     }
@@ -77,7 +77,7 @@ public sealed class Page_Characters_Home : BaseNavigationPage
 
         // Detail mode pushes itself even when the base call skipped it, so going back returns to
         // the grid; the last-entry check stops duplicates.
-        if (_currentActionType == (int)eCharacterActionTypes.CharacterDetail) {
+        if (_currentActionType == Constants.CharacterListActionTypes.ViewCharacterDetails) {
             // Only add the page to the navigation history if it isn't already the last entry
             if (Reg.Instance.NavigationHistory.LastOrDefault() != this) {
                 Reg.Instance.NavigationHistory.Add(this);
@@ -89,17 +89,17 @@ public sealed class Page_Characters_Home : BaseNavigationPage
                 CanvasGroup = _canvasGroup,
                 OriginGameObject = this.gameObject,
             });
-        } else if (_currentActionType == (int)eCharacterActionTypes.Battle_TeamEditing) {
+        } else if (_currentActionType == Constants.CharacterListActionTypes.ConfirmCharacterSwitch) {
             // Transition Animation
             NavigationAnimations.OnHide_SlideTopBarAndTextFade(TopPanel, ContentPanel, panelToShow, TopPanelPageTitle, new SlideTopBarAndTextFadeAnimationReset {
                 CanvasGroup = _canvasGroup,
                 OriginGameObject = this.gameObject,
             });
-        } else if (_currentActionType == (int)eCharacterActionTypes.Labs_Evolve ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Enhance ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Enhance_AddMaterial ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Socket_AddMaterial ||
-                   _currentActionType == (int)eCharacterActionTypes.Labs_Socket) {
+        } else if (_currentActionType == Constants.CharacterListActionTypes.SelectCharacterToEvolve ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectCharacterToEnhance ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectEnhanceMaterials ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectSocketMaterials ||
+                   _currentActionType == Constants.CharacterListActionTypes.SelectCharacterToSocket) {
             // Transition Animation
             NavigationAnimations.OnHide_SlideTopBarAndTextFade(TopPanel, ContentPanel, panelToShow, TopPanelPageTitle, new SlideTopBarAndTextFadeAnimationReset {
                 CanvasGroup = _canvasGroup,
@@ -108,7 +108,7 @@ public sealed class Page_Characters_Home : BaseNavigationPage
         }
 
         // Reset last: the branches above depend on the mode the page was opened with.
-        _currentActionType = (int)eCharacterActionTypes.CharacterDetail;
+        _currentActionType = Constants.CharacterListActionTypes.ViewCharacterDetails;
         MenuScene_InterfaceManager.Instance.ClearCharacterFilter();
     }
 
@@ -117,40 +117,40 @@ public sealed class Page_Characters_Home : BaseNavigationPage
     /// </summary>
     public void CharacterIconClicked(ModelData_Character clickedCharacter)
     {
-        if (_currentActionType == (int)eCharacterActionTypes.CharacterDetail) {
+        if (_currentActionType == Constants.CharacterListActionTypes.ViewCharacterDetails) {
             MenuScene_InterfaceManager.Instance.Page_Characters_CharacterDetail.GetComponent<Page_Characters_CharacterDetail>().SetCharacter(clickedCharacter);
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Characters_CharacterDetail);
         }
 
         // Team editing asks for confirmation in a modal instead of navigating.
-        if (_currentActionType == (int)eCharacterActionTypes.Battle_TeamEditing) {
+        if (_currentActionType == Constants.CharacterListActionTypes.ConfirmCharacterSwitch) {
             Modal_ConfirmCharacterSwitch.gameObject.GetComponent<Modal_ConfirmCharacterSwitch>().AssignNewCharacterToModal(clickedCharacter);
             Modal_ConfirmCharacterSwitch.gameObject.SetActive(true);
         }
 
-        if (_currentActionType == (int)eCharacterActionTypes.Labs_Enhance) {
+        if (_currentActionType == Constants.CharacterListActionTypes.SelectCharacterToEnhance) {
             MenuScene_InterfaceManager.Instance.Page_Lab_EnhanceCharacter.GetComponent<Page_Lab_EnhanceCharacter>().SetCharacter(clickedCharacter);
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Lab_EnhanceCharacter);
         }
 
-        if (_currentActionType == (int)eCharacterActionTypes.Labs_Socket) {
+        if (_currentActionType == Constants.CharacterListActionTypes.SelectCharacterToSocket) {
             MenuScene_InterfaceManager.Instance.Page_Lab_SocketCharacter.GetComponent<Page_Lab_SocketCharacter>().SetCharacter(clickedCharacter);
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Lab_SocketCharacter);
         }
 
-        if (_currentActionType == (int)eCharacterActionTypes.Labs_Evolve) {
+        if (_currentActionType == Constants.CharacterListActionTypes.SelectCharacterToEvolve) {
             MenuScene_InterfaceManager.Instance.Page_Lab_EvolveCharacter.GetComponent<Page_Lab_EvolveCharacter>().SetCharacter(clickedCharacter);
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Lab_EvolveCharacter);
         }
 
         // Material picks add to the lab page's current target rather than replacing it, then
         // return there.
-        if (_currentActionType == (int)eCharacterActionTypes.Labs_Socket_AddMaterial) {
+        if (_currentActionType == Constants.CharacterListActionTypes.SelectSocketMaterials) {
             MenuScene_InterfaceManager.Instance.Page_Lab_SocketCharacter.GetComponent<Page_Lab_SocketCharacter>().AddMaterial(clickedCharacter);
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Lab_SocketCharacter);
         }
 
-        if (_currentActionType == (int)eCharacterActionTypes.Labs_Enhance_AddMaterial) {
+        if (_currentActionType == Constants.CharacterListActionTypes.SelectEnhanceMaterials) {
             MenuScene_InterfaceManager.Instance.Page_Lab_EnhanceCharacter.GetComponent<Page_Lab_EnhanceCharacter>().AddMaterial(clickedCharacter);
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Lab_EnhanceCharacter);
         }

@@ -155,10 +155,10 @@ public sealed class Page_Lab_EnhanceCharacter : BaseNavigationPage
 
         // Each stat shows as Fine+Care. A missing key gives FirstOrDefault's default pair, so its
         // value shows as the default.
-        TextCurrentAttackValue.text = $"{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.AttackFine).Value}+{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.AttackCare).Value}";
-        TextCurrentDefenceValue.text = $"{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.DefenceFine).Value}+{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.DefenceCare).Value}";
-        TextCurrentHealthValue.text = $"{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.HealthFine).Value}+{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.HealthCare).Value}";
-        TextCurrentSkillLevelValue.text = $"{attributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.SkillLevelBasic).Value}";
+        TextCurrentAttackValue.text = $"{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value}+{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.BonusAttack).Value}";
+        TextCurrentDefenceValue.text = $"{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value}+{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.BonusDefence).Value}";
+        TextCurrentHealthValue.text = $"{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value}+{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.BonusHealth).Value}";
+        TextCurrentSkillLevelValue.text = $"{attributes.FirstOrDefault(q => q.Key == Constants.Attributes.SkillLevel).Value}";
 
         // Resets the projected column to mirror the current values, as no materials are chosen
         // yet.
@@ -231,11 +231,11 @@ public sealed class Page_Lab_EnhanceCharacter : BaseNavigationPage
 
         // Only the Fine part is recomputed for the next level; the Care part is carried over from
         // the current attributes.
-        TextNextAttackValue.text = $"{nextAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.AttackFine).Value}+{currentAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.AttackCare).Value}";
-        TextNextDefenceValue.text = $"{nextAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.DefenceFine).Value}+{currentAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.DefenceCare).Value}";
-        TextNextHealthValue.text = $"{nextAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.HealthFine).Value}+{currentAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.HealthCare).Value}";
+        TextNextAttackValue.text = $"{nextAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value}+{currentAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.BonusAttack).Value}";
+        TextNextDefenceValue.text = $"{nextAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value}+{currentAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.BonusDefence).Value}";
+        TextNextHealthValue.text = $"{nextAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value}+{currentAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.BonusHealth).Value}";
         // Skill level is shown as the current value plus the levels the materials add.
-        TextNextSkillLevelValue.text = $"{(currentAttributes.FirstOrDefault(q => q.Key == (int)EnumCharacterAttribute.SkillLevelBasic).Value + nextSkillLevel)}";
+        TextNextSkillLevelValue.text = $"{(currentAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.SkillLevel).Value + nextSkillLevel)}";
         TextNextLevelValue.text = $"Lv. {nextLevel}";
 
         // Stats turn green only when experience is gained; with zero gain they keep the default
@@ -292,7 +292,7 @@ public sealed class Page_Lab_EnhanceCharacter : BaseNavigationPage
     {
         // The character list will only show the expensive filter and will return its pick to this
         // page.
-        MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_EnhanceCharacter, (int)CharacterListConfig.EnumCharacterListConfig.ExpensiveFilterOnly);
+        MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_EnhanceCharacter, Constants.CharacterListActionTypes.SelectEnhanceMaterials);
         AddCharacterListFilter();
         MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Characters_Home);
     }
@@ -316,7 +316,7 @@ public sealed class Page_Lab_EnhanceCharacter : BaseNavigationPage
         // When every material is a skill-up material, the result type is forced to Same before the
         // experience boost is applied.
         if (_materials.All(q => CharacterEvolutionMath.IsSkillUpMaterial(q.CharacterModel.CharacterID)))
-            fusionType = (int)CharacterEvolutionMath.FusionResultType.Same;
+            fusionType = Constants.FusionResultTypes.Good;
 
         // The boost is applied only here; AddMaterial previews experience without it, so the shown
         // "+" value can differ from what is granted.

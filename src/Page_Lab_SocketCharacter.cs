@@ -90,7 +90,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
 
             // FirstOrDefault returns null when a progression entry has no matching database
             // character, and this line would then throw.
-            if (charModel.CharacterClass != (int) CharacterClass.InfinityStone)
+            if (charModel.CharacterClass != Constants.CharacterClasses.SocketMaterial)
             {
                 _allNonSocketMaterials.Add(charac.CharacterSaveKey);
             }
@@ -140,9 +140,9 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
         var statDict = AttributeBodyMath.TryGetAttributes(assignedCharacter);
         this.CurrentCharacterSprite.SetSprite("character_sprite_" + _baseAssignedCharacter.CharacterModel.SpriteIndex);
         this.TextCurrentCharacterName.text = assignedCharacter.CharacterModel.Name;
-        this.TextCurrentAttackValue.text = $"{statDict.FirstOrDefault(q => q.Key == (int) StatType.Attack).Value}+{statDict.FirstOrDefault(q => q.Key == (int) StatType.AttackUpgrade).Value}";
-        this.TextCurrentDefenceValue.text = $"{statDict.FirstOrDefault(q => q.Key == (int) StatType.Defence).Value}+{statDict.FirstOrDefault(q => q.Key == (int) StatType.DefenceUpgrade).Value}";
-        this.TextCurrentHealthValue.text = $"{statDict.FirstOrDefault(q => q.Key == (int) StatType.Health).Value}+{statDict.FirstOrDefault(q => q.Key == (int) StatType.HealthUpgrade).Value}";
+        this.TextCurrentAttackValue.text = $"{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value}+{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.BonusAttack).Value}";
+        this.TextCurrentDefenceValue.text = $"{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value}+{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.BonusDefence).Value}";
+        this.TextCurrentHealthValue.text = $"{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value}+{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.BonusHealth).Value}";
         this.TextCurrentAttackSocketCount.text = $"{assignedCharacter.NumberOfSocketsUsed}/{CharacterEvolutionMath.GetMaxSocketCount(assignedCharacter.CharacterModel.Rarity, assignedCharacter.CharacterModel.HiddenTier)}";
 
         this.SetNextStatsDefaultValues();
@@ -202,23 +202,23 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
 
         // The preview is the maximum for sockets already used plus this stat's queued stones. For
         // example, 2 used plus 1 attack stone gives the maximum at socket 3.
-        var attackSocketOutcome = AttributeBodyMath.GetMaxValueForSocketNumber((int) StatType.AttackUpgrade, this._baseAssignedCharacter.NumberOfSocketsUsed + attackSocketMatCount);
-        var defenceSocketOutcome = AttributeBodyMath.GetMaxValueForSocketNumber((int) StatType.DefenceUpgrade, this._baseAssignedCharacter.NumberOfSocketsUsed + defenceSocketMatCount);
-        var healthSocketOutcome = AttributeBodyMath.GetMaxValueForSocketNumber((int) StatType.HealthUpgrade, this._baseAssignedCharacter.NumberOfSocketsUsed + healthSocketMatCount);
+        var attackSocketOutcome = AttributeBodyMath.GetMaxValueForSocketNumber(Constants.Attributes.BonusAttack, this._baseAssignedCharacter.NumberOfSocketsUsed + attackSocketMatCount);
+        var defenceSocketOutcome = AttributeBodyMath.GetMaxValueForSocketNumber(Constants.Attributes.BonusDefence, this._baseAssignedCharacter.NumberOfSocketsUsed + defenceSocketMatCount);
+        var healthSocketOutcome = AttributeBodyMath.GetMaxValueForSocketNumber(Constants.Attributes.BonusHealth, this._baseAssignedCharacter.NumberOfSocketsUsed + healthSocketMatCount);
 
         if (attackSocketMatCount > 0)
         {
-            this.TextNextAttackValue.text = $"{statDict.FirstOrDefault(q => q.Key == (int) StatType.Attack).Value}<#00D90AFF>+{attackSocketOutcome}</color>";
+            this.TextNextAttackValue.text = $"{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value}<#00D90AFF>+{attackSocketOutcome}</color>";
         }
 
         if (defenceSocketMatCount > 0)
         {
-            this.TextNextDefenceValue.text = $"{statDict.FirstOrDefault(q => q.Key == (int) StatType.Defence).Value}<#00D90AFF>+{defenceSocketOutcome}</color>";
+            this.TextNextDefenceValue.text = $"{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value}<#00D90AFF>+{defenceSocketOutcome}</color>";
         }
 
         if (healthSocketMatCount > 0)
         {
-            this.TextNextHealthValue.text = $"{statDict.FirstOrDefault(q => q.Key == (int) StatType.Health).Value}<#00D90AFF>+{healthSocketOutcome}</color>";
+            this.TextNextHealthValue.text = $"{statDict.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value}<#00D90AFF>+{healthSocketOutcome}</color>";
         }
 
         this.FusionCostText.text = $"Cost: {costValue}";
@@ -270,7 +270,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
     #region Buttons
     public void OnClick_PickMaterial()
     {
-        MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_SocketCharacter, (int) ListFunctionState.ReturnCharacterWithSocketed);
+        MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_SocketCharacter, Constants.CharacterListActionTypes.SelectSocketMaterials);
         this.AddCharacterListFilter();
 
         MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Characters_Home);
@@ -312,28 +312,28 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
             var boostAmount = 0;
             var socketType = 0;
 
-            if (material.CharacterModel.CharacterClass == (int) CharacterClass.InfinityStone)
+            if (material.CharacterModel.CharacterClass == Constants.CharacterClasses.SocketMaterial)
             {
                 if (material.CharacterModel.CharacterColour == (int) SocketColour.Blue)
                 {
-                    boostAmount = CharacterEvolutionMath.GetSocketBoost((int) SocketUpgradeType.Attack, hiddenTierCount);
-                    socketType = (int) SocketUpgradeType.Attack;
+                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Attack, hiddenTierCount);
+                    socketType = Constants.Attributes.Attack;
 
                     this._baseAssignedCharacter.NumberOfSocketsUsed++;
                     this._baseAssignedCharacter.AttackSocketPower += boostAmount;
                 }
                 if (material.CharacterModel.CharacterColour == (int) SocketColour.Brown)
                 {
-                    boostAmount = CharacterEvolutionMath.GetSocketBoost((int) SocketUpgradeType.Defence, hiddenTierCount);
-                    socketType = (int) SocketUpgradeType.Defence;
+                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Defence, hiddenTierCount);
+                    socketType = Constants.Attributes.Defence;
 
                     this._baseAssignedCharacter.NumberOfSocketsUsed++;
                     this._baseAssignedCharacter.DefenceSocketPower += boostAmount;
                 }
                 if (material.CharacterModel.CharacterColour == (int) SocketColour.Red)
                 {
-                    boostAmount = CharacterEvolutionMath.GetSocketBoost((int) SocketUpgradeType.Health, hiddenTierCount);
-                    socketType = (int) SocketUpgradeType.Health;
+                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Health, hiddenTierCount);
+                    socketType = Constants.Attributes.Health;
 
                     this._baseAssignedCharacter.NumberOfSocketsUsed++;
                     this._baseAssignedCharacter.HealthSocketPower += boostAmount;
@@ -368,17 +368,17 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
 
                 foreach (var upgr in this._statBoostResults)
                 {
-                    if (upgr.AttributeType == (int) SocketUpgradeType.Attack)
+                    if (upgr.AttributeType == Constants.Attributes.Attack)
                     {
                         charProgress.AttackSocketPower = this._baseAssignedCharacter.AttackSocketPower;
                     }
 
-                    if (upgr.AttributeType == (int) SocketUpgradeType.Defence)
+                    if (upgr.AttributeType == Constants.Attributes.Defence)
                     {
                         charProgress.DefenceSocketPower = this._baseAssignedCharacter.DefenceSocketPower;
                     }
 
-                    if (upgr.AttributeType == (int) SocketUpgradeType.Health)
+                    if (upgr.AttributeType == Constants.Attributes.Health)
                     {
                         charProgress.HealthSocketPower = this._baseAssignedCharacter.HealthSocketPower;
                     }
@@ -445,9 +445,9 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
     /// </summary>
     public void OnClick_ClaimFusionResult()
     {
-        var attackBoost = this._statBoostResults.Count(q => q.AttributeType == (int) SocketUpgradeType.Attack);
-        var defenceBoost = this._statBoostResults.Count(q => q.AttributeType == (int) SocketUpgradeType.Defence);
-        var healthBoost = this._statBoostResults.Count(q => q.AttributeType == (int) SocketUpgradeType.Health);
+        var attackBoost = this._statBoostResults.Count(q => q.AttributeType == Constants.Attributes.Attack);
+        var defenceBoost = this._statBoostResults.Count(q => q.AttributeType == Constants.Attributes.Defence);
+        var healthBoost = this._statBoostResults.Count(q => q.AttributeType == Constants.Attributes.Health);
 
         Messenger.Broadcast<GenericMessage>(Constants.Messages.Interface_Buttons_SetEnabled.ToString(), new GenericMessage()
         {

@@ -240,17 +240,17 @@ public class Page_LevelWon : MonoBehaviour
 		int level = AttributeBodyMath.GetPlayerRankFromExperience(_originalPlayerExperience); // level before calcing bonus
         // Each Bits bonus is computed from the running total, so a later chest's bonus already
         // includes the earlier bonuses.
-        if (_rewardTypeCleared == (int)QuestRewardType.Bits)
+        if (_rewardTypeCleared == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
 
-        if (_rewardTypeSpeed == (int)QuestRewardType.Bits)
+        if (_rewardTypeSpeed == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
 
-        if (_rewardTypeNoContinue == (int)QuestRewardType.Bits)
+        if (_rewardTypeNoContinue == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
@@ -287,11 +287,11 @@ public class Page_LevelWon : MonoBehaviour
     {
         Sprite spriteToReturn;
 
-        if (rewardType == (int)QuestRewardType.Bits)
+        if (rewardType == Constants.RewardTypes.Bit)
         {
 			spriteToReturn = BitIcon;
         }
-        else if (rewardType == (int)QuestRewardType.Crate)
+        else if (rewardType == Constants.RewardTypes.Crate)
         {
 			spriteToReturn = CrateIcon;
 		}

@@ -75,15 +75,15 @@ public class Panel_SocketFusionAnimation : MonoBehaviour
                 resultGroup.DOFade(1f, 0.2f);
                 resultText.text = "+" + _socketMaterials[localIndex].StatBoostAmount;
 
-                if (_socketMaterials[localIndex].AttributeType == (int)Constants.AttributeType.Attack)
+                if (_socketMaterials[localIndex].AttributeType == Constants.Attributes.Attack)
                 {
                     resultText.text = resultText.text + Environment.NewLine + "<size=24>(10 max)</size>";
                 }
-                if (_socketMaterials[localIndex].AttributeType == (int)Constants.AttributeType.Defense)
+                if (_socketMaterials[localIndex].AttributeType == Constants.Attributes.Defence)
                 {
                     resultText.text = resultText.text + Environment.NewLine + "<size=24>(7 max)</size>";
                 }
-                if (_socketMaterials[localIndex].AttributeType == (int)Constants.AttributeType.Health)
+                if (_socketMaterials[localIndex].AttributeType == Constants.Attributes.Health)
                 {
                     resultText.text = resultText.text + Environment.NewLine + "<size=24>(15 max)</size>";
                 }

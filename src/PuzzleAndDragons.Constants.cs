@@ -1,14 +1,7 @@
 using UnityEngine;
-using Mad2D;
-using Mad2D.Charm;
-using Mad2D.Charm.UI;
-using Mad2D.Charm.UI.Gauge;
 using DG.Tweening;
-using DG.Tweening.OneD;
 using DG.Tweening.Plugins;
 using DG.Tweening.Plugins.Options;
-using Data;
-using Repository;
 
 /// <summary>
 /// Game-wide numeric codes, string keys and names, grouped by area and exposed as compile-time
@@ -156,6 +149,23 @@ public class Constants
         public const int SelectCharacterToEnhance = 5;
         public const int SelectCharacterToSocket = 6;
     }
+    /// <summary>
+    /// Character colours by name, in the ElementColours order; an enum so that its names can be shown.
+    /// </summary>
+    public enum CharacterColourType
+    {
+        Fire = 0,
+        Earth = 1,
+        Water = 2,
+        Light = 3,
+    }
+    public enum CharacterTeamSlots
+    {
+        Leader = 0,
+        Second = 1,
+        Third = 2,
+        Fourth = 3,
+    }
     public static class DamageTypeEffectiveness
     {
         public const int Normal = 0;
@@ -174,6 +184,7 @@ public class Constants
         public const int Yellow = 3;
         public const int Heart = 4;
         public const int Silver = 5;
+        public const int Rainbow = 6;
     }
     public static class FusionResultTypes
     {
@@ -189,6 +200,13 @@ public class Constants
         /// </summary>
         public const string ObjectPools = "ObjectPools";
         public const string Scripts = "Scripts";
+    }
+    public enum ItemColour
+    {
+        /// <summary>
+        /// The Socket of Luck's colour; those stones give no stat.
+        /// </summary>
+        Trainer = 3,
     }
     public static class LayerMasks
     {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Mad2D;
 
 /// <summary>
 /// Loads a relay scene and then immediately requests GameScene again, so the game scene gets a full

@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Mad2D;
-using Mad2D.Charm.UI.PageManager;
-using Data;
-using Repository;
 
 public class SplashController : MonoBehaviour
 {
