@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Host, the host-side calls that play Unity's part (world, frame loop, messages, scenes, input).
+// Stand-in for the Unity engine (UnityEngine): Host, the host-side calls that play Unity's part (world, frame loop, messages, scenes, scene roots, input).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +15,15 @@ namespace UnityEngine
         public static string LoadedScene { get; private set; }
         public static event Action<string> SceneLoaded;
         public static List<string> Errors { get; } = new List<string>();
+
+        // The scene's root objects (as Scene.GetRootGameObjects), in creation order.
+        public static List<GameObject> RootObjects()
+        {
+            var roots = new List<GameObject>();
+            foreach (var go in Objects)
+                if (!go._destroyed && !go._isAsset && go.transform._parent == null) roots.Add(go);
+            return roots;
+        }
 
         public static void RegisterScene(string name, Action build) => Scenes[name] = build;
         public static void RegisterResource(string path, Object asset) => Resources._assets[path] = asset;
