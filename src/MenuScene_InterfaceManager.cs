@@ -254,8 +254,8 @@ public class MenuScene_InterfaceManager : MonoBehaviour
             UpdatePlayerEnergyText();
         }
 
-        // Update UI for TimeToNextEnergy
-        long ticksForNextEnergy = Reg.Instance.PlayerAccountProgression.TicksLastEnergyUpdate + (ticksForEnergy * (energyRefreshes + 1));
+        // Update UI for TimeToNextEnergy: the counting loop left the local stamp at the next energy
+        long ticksForNextEnergy = ticksLastSinceEnergyUpdate;
 
         long ticksForNextEnergyTextValue = ticksForNextEnergy - ticksNow;
         // When energy is full the countdown shows 0m 0s instead of a time.

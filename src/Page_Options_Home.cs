@@ -64,11 +64,11 @@ public sealed class Page_Options_Home : BaseNavigationPage
     }
 
     /// <summary>
-    /// This shares the full reset callback, so confirming it resets all app data.
+    /// Confirming resets only the currency (Reg.AppCurrencyReset saves it).
     /// </summary>
     public void OnClick_ResetCurrency()
     {
-        MenuScene_InterfaceManager.Instance.SetConfirmationModelVisible(Scene_SwitchToSplashScreen, "Are you sure you want to reset your currency?");
+        MenuScene_InterfaceManager.Instance.SetConfirmationModelVisible(Reg.Instance.AppCurrencyReset, "Are you sure you want to reset your currency?");
     }
 
     public void OnClick_GoToWiki()
