@@ -174,12 +174,12 @@ public class MenuScene_InterfaceManager : MonoBehaviour
 
     public void OnClick_BeginMission()
     {
-        // Determine Energy Cost - reduced to 0 if quest has already been completed
+        // Determine Energy Cost - as the quest list shows it: the first attempt is free
         int energyCost = Reg.Instance.CurrentQuest.EnergyCost;
-        // Any progression entry with this quest's key counts as completed, which makes the run
-        // free.
+        // Any progression entry with this quest's key counts as completed, and a replay costs the
+        // quest's energy.
         bool questAlreadyCompleted = Reg.Instance.QuestProgression.Any(q => q.QuestSaveKey == Reg.Instance.CurrentQuest.QuestSaveKey);
-        if (questAlreadyCompleted) energyCost = 0;
+        if (!questAlreadyCompleted) energyCost = 0;
 
         // Subtract Energy
         Reg.Instance.PlayerAccountProgression.CurrentEnergy -= energyCost;

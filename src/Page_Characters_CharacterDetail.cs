@@ -90,6 +90,7 @@ public class Page_Characters_CharacterDetail : BaseNavigationPage
     /// current sprite until overwritten.
     /// </summary>
     void SetEvolutionPanels(ModelData_Character assignedCharacter, System.Collections.Generic.List<Model_Character> allCharacters) {;
+        EvolutionPanel1.gameObject.SetActive(true);
         EvolutionPanel2.gameObject.SetActive(true);
         EvolutionPanel3.gameObject.SetActive(true);
 

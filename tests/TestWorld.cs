@@ -13,7 +13,8 @@ public static class TestWorld
 {
     public static string SaveFolder;
 
-    public static Reg Start(bool keepSaveFolder = false)
+    /// <param name="sprites">registered as the sprite container asset before Reg wakes, when given</param>
+    public static Reg Start(bool keepSaveFolder = false, SpriteContainer sprites = null)
     {
         Host.Reset();
         Messenger.Cleanup();
@@ -23,6 +24,7 @@ public static class TestWorld
             Directory.CreateDirectory(SaveFolder);
         }
         Host.PersistentDataPath = SaveFolder;
+        if (sprites != null) Host.RegisterResource("SpriteCollections/SpriteContainer", sprites);
         Reg reg = null;
         Host.Build(() =>
         {
