@@ -380,9 +380,6 @@ public sealed class Page_Lab_EnhanceCharacter : BaseNavigationPage
             Reg.Instance.CharacterProgression.RemoveAll(q => q.CharacterSaveKey == _materials[i].CharacterSaveKey);
             Reg.Instance.CharacterTeams.RemoveAll(q => q.CharacterSaveKey == _materials[i].CharacterSaveKey);
         }
-        // The in-memory base character and its progression entry are both updated, so this page
-        // and the saved data agree on skill level.
-        _baseAssignedCharacter.SkillLevel += nextSkillLevel;
         // FirstOrDefault expects the base character to have a progression entry; with none it
         // returns null and the increment throws.
         Reg.Instance.CharacterProgression.FirstOrDefault(q => q.CharacterSaveKey == _baseAssignedCharacter.CharacterSaveKey).ExperienceGained += nextExperience;

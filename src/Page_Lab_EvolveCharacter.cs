@@ -78,8 +78,8 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
 
     public void SetCharacter(ModelData_Character assignedCharacter)
     {
-        // Materials and the character filter are reset only when a different character is
-        // assigned; re-assigning the same one keeps them.
+        // The character filter and slots are reset only when a different character is assigned;
+        // re-assigning the same one keeps them.
         if (_baseAssignedCharacter != null && _baseAssignedCharacter.CharacterSaveKey != assignedCharacter.CharacterSaveKey)
         {
             MenuScene_InterfaceManager.Instance.ClearCharacterFilter();
@@ -108,6 +108,8 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
         // entries are then removed, so a material listed twice in the recipe counts as owned only
         // for its first slot.
         var mustRemovedMaterialsFromInventory = new List<Reg.CharacterProgress>(Reg.Instance.CharacterProgression);
+        // The recipe is listed afresh on every call, also when the same character is set again.
+        _materials.Clear();
 
         for (int i = 0; i < _baseAssignedCharacter.CharacterModel.EvolutionMaterials.Count; i++)
         {
@@ -120,8 +122,6 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
             // earlier slots took their share.
             _materialSlots[i].SetEvolutionMaterial(thisSlot, matAmt, recipeReqAmt);
 
-            // _materials is appended to, not reset, so it relies on ClearMaterials having run
-            // before a different character is assigned.
             _materials.Add(new ModelData_Character { CharacterModel = thisSlot });
 
             mustRemovedMaterialsFromInventory.RemoveAll(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]);
@@ -190,9 +190,10 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
         //First remove all the materials being consumed
         for (int i = 0; i < _materials.Count; i++)
         {
-            // Every inventory entry of each material's character ID is removed, not just one copy.
-            Reg.Instance.CharacterProgression.RemoveAll(q => q.CharacterID == _materials[i].CharacterModel.CharacterID);
-            Reg.Instance.CharacterTeams.RemoveAll(q => q.CharacterSaveKey == _materials[i].CharacterSaveKey);
+            // One owned copy is consumed per recipe entry, and that copy leaves the teams.
+            var copy = Reg.Instance.CharacterProgression.First(q => q.CharacterID == _materials[i].CharacterModel.CharacterID);
+            Reg.Instance.CharacterProgression.Remove(copy);
+            Reg.Instance.CharacterTeams.RemoveAll(q => q.CharacterSaveKey == copy.CharacterSaveKey);
         }
 
         //Finally remove the instance of the base character, and add a new instance with the evolution character in it
