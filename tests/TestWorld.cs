@@ -13,7 +13,8 @@ public static class TestWorld
 {
     public static string SaveFolder;
 
-    public static Reg Start(bool keepSaveFolder = false)
+    /// <param name="beforeWake">runs on the fresh world before Reg wakes (e.g. to register resources Reg loads)</param>
+    public static Reg Start(bool keepSaveFolder = false, Action beforeWake = null)
     {
         Host.Reset();
         Messenger.Cleanup();
@@ -23,6 +24,7 @@ public static class TestWorld
             Directory.CreateDirectory(SaveFolder);
         }
         Host.PersistentDataPath = SaveFolder;
+        beforeWake?.Invoke();
         Reg reg = null;
         Host.Build(() =>
         {
