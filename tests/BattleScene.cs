@@ -7,21 +7,22 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The battle scene (GameScene) as Unity holds it, for the battle tests (jobs 16-27).
-/// - Boot(): the boot scene (TestWorld.Start: Reg, DatabaseManager, MessengerHelper) with the SpriteContainer of
-///   blank sprites registered before Reg wakes. Write the save then (reg.ResetProperties(); reg.Load(); ...; reg.Save()).
-/// - EnterFromMenu(campaign, quest, team): Reg as the menu leaves it, then a BootController switches to "GameScene",
-///   built by Build() (Awake in creation order, then Start: team panel and intro). RestartScene and
-///   CharacterMenuScene are registered with their controllers, so restart/quit work. RunIntro() plays the intro
-///   and floor 1 (enemies placed, input open).
-/// - Build(): registers every pooled prefab under "ObjectPool/key" and builds every object GameScene_InterfaceManager,
-///   GameManager, BallSpawner, BallLineTracker, BattleArea, Page_LevelWon and the skills reach (see the fields).
-/// - The board: the BallSpawner at (0, 3), tagged "BallSpawner", with a trigger circle on "Ignore Raycast" that covers
-///   the board; spawned balls land at y 3..5. Test balls go on a 6x6 grid below it, Cell(row, col): x -2..2,
-///   y 1..-3, 0.8 apart (ball radius 0.35). PlaceBoard("0123.4", ...) puts pooled balls of those types ('.' none) as
-///   the spawner does, counted in NumberOfBalls; they become playable at the next frame's trigger contact. Set
-///   Reg.BallSpawnerEnabled = false before the intro ends to place balls yourself: the first fill keeps trying every
-///   0.3 s until NumberOfBalls reaches MinNumberOfBallsOnScreen (36), so a full 6x6 board ends it.
-/// - Line(cells): mouse down on the first cell, moves over the others, mouse up; one frame each.
+/// - Boot(): the boot objects (TestWorld.Start: Reg, DatabaseManager, MessengerHelper), the SpriteContainer of blank
+///   sprites registered before Reg wakes. Write the save then (reg.ResetProperties(); reg.Load(); ...; reg.Save()).
+/// - EnterFromMenu(campaign, quest, team): sets Reg as the menu leaves it; a BootController loads "GameScene", built
+///   by Build() (Awake in creation order, then Start: team panel, intro). RestartScene and CharacterMenuScene are
+///   registered with their controllers, so restart and quit work. RunIntro() plays the intro and floor 1's bar:
+///   enemies placed, input open.
+/// - Build(): registers the pooled prefabs under "ObjectPool/key" (effects turn off after 1 s) and builds every object
+///   GameScene_InterfaceManager, GameManager, BallSpawner, BallLineTracker, BattleArea (4 Entity_Enemy),
+///   Page_LevelWon, the modals and the skills reach. Reach them through the fields below or UI's fields.
+/// - The board: the BallSpawner at (0, 3), tagged "BallSpawner", with a trigger circle on "Ignore Raycast" covering
+///   it; spawned balls land at y 3..5. Test balls go on a 6x6 grid below, Cell(row, col): x -2..2, y 1..-3, 0.8
+///   apart (radius 0.35). PlaceBoard("0123.4", ...) puts pooled balls of those types ('.' none) as the spawner does,
+///   counted in NumberOfBalls, and runs a frame (the trigger contact makes them playable). To place balls, set
+///   Reg.BallSpawnerEnabled = false before the intro ends (GameManager.Awake turns it on): the first fill retries
+///   every 0.3 s until NumberOfBalls reaches 36, so place a full board (or expect the fill when you turn it on).
+/// - Balls(): the balls in play. Line(cells): mouse down on the first cell, over the others, up; a frame each.
 /// </summary>
 public static class BattleScene
 {
@@ -87,6 +88,10 @@ public static class BattleScene
         Host.Frame();
         return balls;
     }
+
+    // The balls in play: active GameBalls in the pools.
+    public static List<GameBall> Balls() => Pools.Cast<Transform>().SelectMany(t => t.Cast<Transform>().Prepend(t))
+        .Select(t => t.GetComponent<GameBall>()).Where(b => b != null && b.gameObject.activeSelf).ToList();
 
     public static void Line(params (int row, int col)[] cells)
     {
