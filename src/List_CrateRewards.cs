@@ -10,8 +10,7 @@ public class List_CrateRewards : MonoBehaviour
     private List<Guid> _unlockedCharacterIDs;
 
     /// <summary>
-    /// Creates numberOfCrates - 1 crates, so passing 3 gives 2 crates, and 0 or 1 gives none;
-    /// returns the rolled character IDs in crate order.
+    /// Creates numberOfCrates crates; returns the rolled character IDs in crate order.
     /// </summary>
     public List<Guid> SetCrates(int numberOfCrates)
     {
@@ -19,7 +18,7 @@ public class List_CrateRewards : MonoBehaviour
         _unlockedCharacterIDs = new List<Guid>();
 
         _crates = new List<ListItem_CrateReward>();
-        for (var i = 0; i < numberOfCrates - 1; i++)
+        for (var i = 0; i < numberOfCrates; i++)
         {
             var newCrateItem = Instantiate(ListItemCratePrefab, Vector3.zero, Quaternion.identity);
             newCrateItem.SetParent(transform, false);

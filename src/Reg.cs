@@ -177,6 +177,7 @@ public class Reg : MonoBehaviour
     /// </summary>
     public void ResetProperties()
     {
+        GameRunning = true;
         BallSpawnerEnabled = true;
         PlayingCutscene = false;
         // -1 means no enemy is targeted.
