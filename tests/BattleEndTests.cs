@@ -79,4 +79,55 @@ public class BattleEndTests
             .Select(p => "character_icon_" + characters.First(c => c.CharacterID == p.CharacterID).SpriteIndex));
         Assert.Empty(Host.Errors);
     }
+
+    // One health left, then skipped turns until an enemy's attack takes it (quest 1-3, floor 1: turns 3, 2, 2).
+    static void Die(Reg reg)
+    {
+        reg.CurrentPlayerHealth = 1;
+        for (int i = 0; i < 40 && !BattleScene.UI.LevelFailedPanel.gameObject.activeSelf; i++)
+        {
+            if (BattleScene.UI.Button_SkipTurn.gameObject.activeSelf) BattleScene.UI.OnClick_SkippedTurn();
+            Host.Run(0.5f);
+        }
+    }
+
+    [Fact]
+    public void AtZeroHealthTheFailedPanelOffersAPaidContinueARestartAndTheMenu()
+    {
+        Reg reg = EnterQuest();
+        var ui = BattleScene.UI;
+        Die(reg);
+        Assert.True(ui.LevelFailedPanel.gameObject.activeSelf);
+        Assert.Equal(0, BattleScene.Health.GetComponent<EnergyBar>().valueCurrent);
+        ui.OnClick_GameOver_Continue();
+        Host.Run(1);
+        Assert.False(ui.LevelFailedPanel.gameObject.activeSelf);
+        Assert.Equal("9", ui.TextPrismCurrency.text);
+        Assert.Equal(reg.MaxPlayerHealth, reg.CurrentPlayerHealth);
+        Assert.Equal(reg.MaxPlayerHealth, BattleScene.Health.GetComponent<EnergyBar>().valueCurrent);
+        Assert.True(ui.Button_SkipTurn.gameObject.activeSelf); // a new round
+        Assert.False(reg.PlayingCutscene);
+
+        // No prism: the continue is dimmed and does nothing.
+        reg.PlayerAccountProgression.PrismsAttained = 0;
+        Die(reg);
+        Assert.False(ui.LevelFailedContinueButton.interactable);
+        ui.OnClick_GameOver_Continue();
+        Host.Run(1);
+        Assert.True(ui.LevelFailedPanel.gameObject.activeSelf);
+        Assert.Equal(0, reg.CurrentPlayerHealth);
+
+        var scenes = RecordScenes();
+        ui.OnClick_GameOver_Restart();
+        RunUntilScene(Constants.SceneNames.RestartScene);
+        RunUntilScene(Constants.SceneNames.GameScene);
+        Assert.Equal(new[] { Constants.SceneNames.RestartScene, Constants.SceneNames.GameScene }, scenes);
+        Assert.Equal(9, reg.PlayerAccountProgression.PrismsAttained); // the spent prism was saved, the test's 0 was not
+        BattleScene.RunIntro();
+        Die(reg);
+        BattleScene.UI.OnClick_GameOver_Quit();
+        RunUntilScene(Constants.SceneNames.CharacterMenuScene);
+        Assert.Equal(Constants.SceneNames.CharacterMenuScene, Host.LoadedScene);
+        Assert.Empty(Host.Errors);
+    }
 }
