@@ -130,4 +130,60 @@ public class BattleEndTests
         Assert.Equal(Constants.SceneNames.CharacterMenuScene, Host.LoadedScene);
         Assert.Empty(Host.Errors);
     }
+
+    static readonly string[] Board = { "000111", "222333", "000000", "110000", "333444", "123412" };
+
+    [Fact]
+    public void OptionsPauseTweensBallsAndInputAndRestartOrQuitOnlyAfterConfirming()
+    {
+        Reg reg = EnterQuest();
+        var ui = BattleScene.UI;
+        var balls = BattleScene.PlaceBoard(Board);
+        BattleScene.Line((0, 0), (0, 1), (0, 2)); // the round's countdown starts
+        Assert.Single(reg.AttackQueue);
+        Host.Run(1.2f);
+        int countdown = reg.CurrentRoundCountdownTime;
+        ui.OnClick_Options_Appear();
+        Host.Run(2);
+        Assert.True(ui.OptionsPanelCanvasGroup.gameObject.activeSelf);
+        Assert.Equal(countdown, reg.CurrentRoundCountdownTime);
+        Assert.Equal(RigidbodyType2D.Static, balls[1, 0].GetComponent<Rigidbody2D>().bodyType);
+        BattleScene.Line((1, 0), (1, 1), (1, 2)); // no line while paused
+        Assert.Single(reg.AttackQueue);
+        Assert.Empty(reg.CurrentBallsInLine);
+
+        ui.OnClick_Options_Hide();
+        Host.Run(1.5f);
+        Assert.False(ui.OptionsPanelCanvasGroup.gameObject.activeSelf);
+        Assert.True(reg.CurrentRoundCountdownTime < countdown);
+        Assert.Equal(RigidbodyType2D.Dynamic, balls[1, 0].GetComponent<Rigidbody2D>().bodyType);
+
+        // Restart asks first; the restarted battle takes input again.
+        ui.OnClick_Options_Appear();
+        ui.OnClick_Options_Restart();
+        Host.Run(0.5f);
+        Assert.True(ui.Panel_ConfirmationWindow.gameObject.activeSelf);
+        Assert.Equal("Are you sure you want to restart? Current progress will be lost.", ui.Panel_ConfirmationWindow.ConfirmationMessage.text);
+        var scenes = RecordScenes();
+        ui.Panel_ConfirmationWindow.OnConfirmButtonClick();
+        RunUntilScene(Constants.SceneNames.RestartScene);
+        RunUntilScene(Constants.SceneNames.GameScene);
+        Assert.Equal(new[] { Constants.SceneNames.RestartScene, Constants.SceneNames.GameScene }, scenes);
+        reg.BallSpawnerEnabled = false;
+        BattleScene.RunIntro();
+        BattleScene.PlaceBoard(Board);
+        BattleScene.Line((1, 0), (1, 1), (1, 2));
+        Assert.Single(reg.AttackQueue);
+
+        // Quit asks first.
+        BattleScene.UI.OnClick_Options_Appear();
+        BattleScene.UI.OnClick_Options_Quit();
+        Host.Run(0.5f);
+        Assert.Equal("Are you sure you want to quit? Current progress will be lost.", BattleScene.UI.Panel_ConfirmationWindow.ConfirmationMessage.text);
+        Assert.Equal(Constants.SceneNames.GameScene, Host.LoadedScene);
+        BattleScene.UI.Panel_ConfirmationWindow.OnConfirmButtonClick();
+        RunUntilScene(Constants.SceneNames.CharacterMenuScene);
+        Assert.Equal(Constants.SceneNames.CharacterMenuScene, Host.LoadedScene);
+        Assert.Empty(Host.Errors);
+    }
 }
