@@ -239,19 +239,18 @@ public class Page_LevelWon : MonoBehaviour
 		
 		int level = AttributeBodyMath.GetPlayerRankFromExperience(_originalPlayerExperience); // level before calcing bonus
         // Each Bits bonus is computed from the running total, so a later chest's bonus already
-        // includes the earlier bonuses. Only the chests that open (see TriggerLevelWonAnimations)
-        // add theirs.
+        // includes the earlier bonuses.
         if (_rewardTypeCleared == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
 
-        if (_rewardTypeSpeed == Constants.RewardTypes.Bit && Reg.Instance.NumberOfPlayerTurnsUsed <= Reg.Instance.CurrentQuest.MaxNumberOfTurnsForReward)
+        if (_rewardTypeSpeed == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
 
-        if (_rewardTypeNoContinue == Constants.RewardTypes.Bit && !Reg.Instance.ContinueUsed)
+        if (_rewardTypeNoContinue == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }

@@ -51,8 +51,8 @@ public class BattleEndTests
         Host.Run(2);
         Assert.True(page.SpecialRewardNextButton.gameObject.activeSelf);
         Assert.Equal(new[] { "BitIcon", "CrateIcon", null }, page.UnlockRewardIcon.Select(i => i.gameObject.activeSelf ? i.sprite.name : null));
-        // 1720 bits and 30% (rank 1) for the cleared chest; the shut chest's bits are not earned.
-        Assert.Equal("+2236", page.QuestRewardBitsAquired.text);
+        // 1720 bits, then 30% (rank 1) more for each chest that rolled bits: the clear and the no-continue chest.
+        Assert.Equal("+2907", page.QuestRewardBitsAquired.text);
 
         page.OnClick_OpenRewardResultsScreen();
         Host.Run(8);
@@ -72,7 +72,7 @@ public class BattleEndTests
         reg.ResetProperties();
         reg.Load();
         Assert.Equal(210, reg.PlayerAccountProgression.ExperienceGained);
-        Assert.Equal(bits + 2236, reg.PlayerAccountProgression.BitsAttained);
+        Assert.Equal(bits + 2907, reg.PlayerAccountProgression.BitsAttained);
         Assert.Equal(new[] { quest }, reg.QuestProgression.Select(q => q.QuestSaveKey));
         var characters = DatabaseManager.Instance.GetAllCharacters();
         Assert.Equal(crateIcons.Select(i => i.sprite.name), reg.CharacterProgression.Skip(owned)
