@@ -85,6 +85,8 @@ public class TrackHealth : MonoBehaviour
 
         Messenger.Broadcast(Constants.Messages.Entity_HealthChanged.ToString(),
             new GenericMessage {Origin = gameObject, IntValue = damage});
+
+        CheckForDeath();
     }
 
     public bool IsAlive()

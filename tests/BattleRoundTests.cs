@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DarkTonic.MasterAudio;
+using UnityEngine;
+using Xunit;
+using static BattleScene;
+
+/// <summary>
+/// Battle II (jobs 19-24): the round's attacks, deaths, heals, skills, enemy turns and floors, on the scene
+/// tests/BattleScene.cs builds. Each test enters a quest with the starter team (Fire Cap leads), places its own board
+/// and plays rounds through the countdown, the attack panels and the enemies' turns.
+/// </summary>
+public class BattleRoundTests
+{
+    static Reg Enter(int questId, Action<Reg> save = null)
+    {
+        Reg reg = Boot();
+        reg.ResetProperties();
+        reg.Load();
+        save?.Invoke(reg);
+        reg.Save();
+        EnterFromMenu(1, questId, 0);
+        reg.BallSpawnerEnabled = false;
+        RunIntro();
+        return reg;
+    }
+
+    static void RunUntil(Func<bool> done, float seconds = 12f)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) Host.Frame();
+        Assert.True(done(), "timed out");
+    }
+
+    static bool NewRound() => UI.Button_SkipTurn.gameObject.activeSelf;
+
+    static List<T> Listen<T>(Constants.Messages message)
+    {
+        var heard = new List<T>();
+        Messenger.AddListener<T>(message.ToString(), m => heard.Add(m));
+        return heard;
+    }
+
+    static Entity_Player Leader => Reg.Instance.CurrentGameTeamCharacters.First(p => p.GetSlotNumber() == 0);
+
+    static int LineDamage(Entity_Player p, int colour, int gems, Entity_Enemy e) => AttributeBodyMath.CalculatePlayerAttackDamage(
+        colour, gems, p.GetAttackAttribute(), p.GetElementalType(), e.GetDefenceAttribute(), e.GetElementType()).Damage;
+
+    static int Bar(Entity_Enemy e) => (int)e.GetComponent<TrackHealth>().HealthBar.valueCurrent;
+
+    [Fact]
+    public void QueuedAttacksHitTheTargetedEnemyAndABeatenEnemyDiesAndLeavesTheRoom()
+    {
+        Reg reg = Enter(3);
+        PlaceBoard("000111", "222333", "000000", "110000", "333444", "123412");
+        var e = Enemies;
+        var died = Listen<GenericMessage>(Constants.Messages.Entity_Died);
+        e[1].OnClick_SetPlayerTarget();
+        Assert.Equal(1, reg.TargetingEnemyPosition);
+        Assert.True(UI.BattleTargetCursor.gameObject.activeSelf);
+        Assert.Equal(e[1].transform.position, UI.BattleTargetCursor.position);
+        // Check: tapping the targeted enemy again clears the target.
+        e[1].OnClick_SetPlayerTarget();
+        Assert.Equal(-1, reg.TargetingEnemyPosition);
+        Assert.False(UI.BattleTargetCursor.gameObject.activeSelf);
+        e[1].OnClick_SetPlayerTarget();
+
+        // Two lines in one round: three red balls, then ten.
+        int max = (int)e[1].GetCurrentHealth(), hit = LineDamage(Leader, 0, 3, e[1]);
+        Assert.True(hit > 0 && hit < max && LineDamage(Leader, 0, 10, e[1]) >= max - hit);
+        Line((0, 0), (0, 1), (0, 2));
+        Line((2, 0), (2, 1), (2, 2), (2, 3), (2, 4), (2, 5), (3, 5), (3, 4), (3, 3), (3, 2));
+        Assert.Equal(2, reg.AttackQueue.Count);
+        RunUntil(() => e[1].GetCurrentHealth() < max);
+        Assert.Equal(max - hit, e[1].GetCurrentHealth());
+        Assert.Equal(Mathf.RoundToInt(100f * (max - hit) / max), Bar(e[1]));
+        Assert.Equal(new[] { 100, 100 }, new[] { Bar(e[0]), Bar(e[2]) });
+        Assert.Empty(died);
+
+        // The second panel beats it: it dies, plays its death and leaves the room; the others stay.
+        RunUntil(() => died.Count > 0);
+        Assert.Same(e[1].gameObject, died.Single().Origin);
+        Assert.False(died[0].BoolValue);
+        Assert.False(e[1].IsAlive());
+        Assert.Equal(new[] { e[0], e[2] }, reg.CurrentRoomEnemies);
+        Assert.Contains("enemy_death", MasterAudio.PlayedSounds);
+        Assert.Equal(-1, reg.TargetingEnemyPosition);
+        RunUntil(() => !e[1].gameObject.activeSelf, 1f);
+        RunUntil(NewRound);
+        Assert.Single(died);
+        Assert.True(e[0].gameObject.activeSelf && e[2].gameObject.activeSelf);
+        Assert.Equal(new[] { "2", "1" }, new[] { e[0], e[2] }.Select(x => x.TurnsTextMesh.text));
+        Assert.Empty(Host.Errors);
+    }
+}
