@@ -92,4 +92,72 @@ public class BattleRoundTests
         Assert.Equal(new[] { "2", "1" }, new[] { e[0], e[2] }.Select(x => x.TurnsTextMesh.text));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void AHeartLineHealsByGetHealAmountCappedAtTheMaximum()
+    {
+        Reg reg = Enter(3);
+        PlaceBoard("444000", "444111", "222333", "000111", "222333", "123412");
+        int max = reg.MaxPlayerHealth, heal = (int)AttributeBodyMath.GetHealAmount(3);
+        Assert.True(heal > 0 && heal < 100 && 2 * heal > 100);
+        reg.CurrentPlayerHealth = max - 100;
+        Line((0, 0), (0, 1), (0, 2));
+        Line((1, 0), (1, 1), (1, 2));
+        RunUntil(() => reg.CurrentPlayerHealth > max - 100);
+        Assert.Equal(max - 100 + heal, reg.CurrentPlayerHealth);
+        Assert.Equal(max - 100 + heal, Health.GetComponent<EnergyBar>().valueCurrent);
+        RunUntil(() => reg.CurrentPlayerHealth > max - 100 + heal);
+        Assert.Equal(max, reg.CurrentPlayerHealth);
+        Assert.Equal(max, Health.GetComponent<EnergyBar>().valueCurrent);
+        // Heart lines hurt no enemy.
+        Assert.All(reg.CurrentRoomEnemies, x => Assert.Equal(100, Bar(x)));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void SkippedTurnsCountEnemiesDownAndThoseAtZeroHitTheTeamWhichRotates()
+    {
+        Reg reg = Enter(3);
+        Host.SeedRandom(7);
+        var e = Enemies;
+        var team = reg.CurrentGameTeamCharacters;
+        var hits = Listen<EntityDamageMessage>(Constants.Messages.Battle_ApplyDamageOnPlayer_Started);
+        int max = reg.MaxPlayerHealth;
+
+        UI.OnClick_SkippedTurn();
+        Assert.False(NewRound());
+        RunUntil(NewRound);
+        Host.Run(0.6f);
+        Assert.Equal(new[] { "2", "1", "1" }, e.Take(3).Select(x => x.TurnsTextMesh.text));
+        Assert.Empty(hits);
+        Assert.Equal(new[] { 2, 0, 1 }, team.Select(p => p.GetSlotNumber()));
+        Assert.True(team[1].StatsPanel.gameObject.activeSelf);
+        Assert.False(team[0].StatsPanel.gameObject.activeSelf);
+        Assert.Equal(PlayerTeamSlots(2).x, team[0].transform.position.x);
+        Assert.False(reg.PlayingCutscene);
+
+        // The second skip brings enemies 1 and 2 to 0: each hits a member and starts again.
+        UI.OnClick_SkippedTurn();
+        RunUntil(NewRound);
+        Assert.Equal(new[] { "1", "2", "2" }, e.Take(3).Select(x => x.TurnsTextMesh.text));
+        Assert.Equal(new[] { e[1], e[2] }, hits.Select(h => h.Enemy));
+        foreach (var h in hits)
+        {
+            var rolls = Enumerable.Range(0, 40).Select(seed =>
+            {
+                Host.SeedRandom(seed);
+                return AttributeBodyMath.CalculateEnemyAttackDamage(h.Enemy.GetAttackAttribute(), h.Enemy.GetElementType(),
+                    h.Player.GetDefenceAttribute(), h.Player.GetElementalType()).Damage;
+            }).ToList();
+            Assert.Contains(h.DamageApplied, rolls);
+            Assert.True(h.DamageApplied >= 25);
+            Assert.Contains(h.Player, team);
+        }
+        Assert.Equal(max - hits.Sum(h => h.DamageApplied), reg.CurrentPlayerHealth);
+        Assert.Equal(reg.CurrentPlayerHealth, Health.GetComponent<EnergyBar>().valueCurrent);
+        Assert.Equal(new[] { 1, 2, 0 }, team.Select(p => p.GetSlotNumber()));
+        Assert.Empty(Host.Errors);
+    }
+
+    static Vector3 PlayerTeamSlots(int slot) => UI.PlayerTeamSlots[slot].position;
 }

@@ -155,6 +155,7 @@ public static class BattleScene
             Prefabs[key].AddComponent<DisableAfterTime>().Timeout = 1f;
         Prefabs["TextBallExplodeCount"].AddComponent<TextMeshPro>();
         Prefabs["Text_Damage_Strength"].AddComponent<TextMeshPro>();
+        Obj<SpriteRenderer>("icon_guard", Prefabs["Text_Damage_Strength"].transform, false);
         Prefabs["Text_Damage_Player_Regular"].AddComponent<TextMeshPro>();
         Prefabs["Gskill_CharacterPopup"].AddComponent<SpriteRenderer>();
 
