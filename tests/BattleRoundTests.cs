@@ -160,4 +160,48 @@ public class BattleRoundTests
     }
 
     static Vector3 PlayerTeamSlots(int slot) => UI.PlayerTeamSlots[slot].position;
+
+    static IEnumerable<Transform> Pool(string key) => Pools.Find(key + "s").Cast<Transform>();
+
+    [Fact]
+    public void ALineHoldingAnActiveSkillBallRunsTheMatchingGSkill()
+    {
+        Reg reg = Enter(3);
+        PlaceBoard("000000", "111100", "222333", "333444", "444111", "123412");
+        var e = Enemies;
+        var hits = Listen<EntityDamageMessage>(Constants.Messages.Battle_ApplyDamageOnEnemy_Started);
+        e[0].OnClick_SetPlayerTarget();
+        var capper = Leader;
+        Assert.IsType<GSkill_1>(capper.GSkill);
+
+        // Six red balls leave a skill ball where the line ended; check: it is not active until that line's destruction ends.
+        Line((0, 0), (0, 1), (0, 2), (0, 3), (0, 4), (0, 5));
+        GameBall skill = null;
+        while ((skill = Pool("GameBall").Select(b => b.GetComponent<GameBall>()).FirstOrDefault(b => b.gameObject.activeSelf && b.IsSkillBall())) == null)
+            Host.Frame(0.0002f);
+        Assert.False(skill.GetSkillBallActivated());
+        Assert.Equal(Cell(0, 5), skill.transform.position);
+        Assert.Equal(1, skill.GetSkillBallSize());
+        Host.Frame(0.01f);
+        Assert.True(skill.GetSkillBallActivated());
+
+        // A line through it queues the leader's G-skill after the line's own attack.
+        Host.Frame();
+        Line((1, 4), (1, 5), (0, 5));
+        Assert.Equal(new[] { 0, 0, 1 }, reg.AttackQueue.Select(a => a.AttackType));
+        Assert.Contains("gskill_activated", MasterAudio.PlayedSounds);
+        int max = (int)e[0].GetCurrentHealth();
+        RunUntil(() => hits.Count == 3);
+        var gskill = hits[2];
+        int power = capper.GetAttackAttribute() + AttributeBodyMath.CalculateGSkillAttackPower(capper.GetAttackAttribute(), 3, 1.1f);
+        Assert.Same(capper, gskill.Player);
+        Assert.Same(e[0], gskill.Enemy);
+        Assert.Equal(AttributeBodyMath.CalculatePlayerAttackDamage(0, 3, power, 0, e[0].GetDefenceAttribute(), e[0].GetElementType()).Damage,
+            gskill.DamageApplied);
+        Assert.True(gskill.DamageApplied > 0);
+        Assert.Equal(max - hits.Sum(h => h.DamageApplied), e[0].GetCurrentHealth());
+        Assert.Contains("GSkill_1_OnHit", MasterAudio.PlayedSounds);
+        Assert.Contains(Pool("Effect_GSkill_1"), t => t.gameObject.activeSelf && t.position.Equals(e[0].transform.position));
+        Assert.Empty(Host.Errors);
+    }
 }
