@@ -204,4 +204,70 @@ public class BattleRoundTests
         Assert.Contains(Pool("Effect_GSkill_1"), t => t.gameObject.activeSelf && t.position.Equals(e[0].transform.position));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void ConfirmedPSkillsRunAndRestartTheirTurnCount()
+    {
+        // Rito joins the starter team in slot 3: the four members hold PSkill_1 to PSkill_4.
+        Reg reg = Enter(3, r =>
+        {
+            var rito = DatabaseManager.Instance.GetAllCharacters().First(c => c.Name == "Rito").CharacterID;
+            r.CharacterTeams.Add(new Reg.CharacterTeam { TeamID = 0, SlotID = 3, CharacterSaveKey = r.CharacterProgression.First(p => p.CharacterID == rito).CharacterSaveKey });
+        });
+        Host.SeedRandom(3);
+        var team = reg.CurrentGameTeamCharacters;
+        var e = Enemies.Take(3).ToArray();
+        var modal = UI.SkilConfirmationModal.GetComponent<Modal_ConfirmSkill>();
+        var hits = Listen<EntityDamageMessage>(Constants.Messages.Battle_ApplyDamageOnEnemy_Started);
+        int[] Healths() => e.Select(x => (int)x.GetCurrentHealth()).ToArray();
+        UI.OnClick_SkippedTurn();
+        RunUntil(NewRound);
+        Assert.Equal(new[] { "7", "9", "7", "5" }, team.Select(p => p.TextTurnsToActivate.text));
+        var full = Healths();
+
+        void Activate(int member)
+        {
+            team[member].OnClick_TryActivateSkill();
+            Assert.True(modal.gameObject.activeSelf);
+            Assert.False(reg.BallLineTrackerEnabled);
+            Assert.Equal(team[member].PSkill.GetAbilityName(), modal.SkillTitle.text);
+            modal.OnClick_ActivateAbility();
+            Assert.False(modal.gameObject.activeSelf);
+            Host.Run(3f);
+            Assert.True(reg.BallLineTrackerEnabled);
+            Assert.Equal(team[member].PSkill.GetTurnsToActivate().ToString(), team[member].TextTurnsToActivate.text);
+        }
+
+        // Check: cancel changes nothing.
+        team[0].OnClick_TryActivateSkill();
+        modal.OnClick_CancelAbility();
+        Host.Run(3f);
+        Assert.False(modal.gameObject.activeSelf);
+        Assert.True(reg.BallLineTrackerEnabled);
+        Assert.Equal("7", team[0].TextTurnsToActivate.text);
+        Assert.Equal(full, Healths());
+
+        // PSkill_1 hits every living enemy.
+        Activate(0);
+        Assert.Equal(e, hits.Select(h => h.Enemy));
+        Assert.All(hits, h => Assert.True(h.Player == team[0] && h.DamageApplied >= 50));
+        Assert.Equal(full.Zip(hits, (f, h) => f - h.DamageApplied), Healths());
+
+        // PSkill_2 heals 150.
+        reg.CurrentPlayerHealth = reg.MaxPlayerHealth - 200;
+        Activate(1);
+        Assert.Equal(reg.MaxPlayerHealth - 50, reg.CurrentPlayerHealth);
+
+        // PSkill_3 adds 50 attack to every member.
+        Activate(2);
+        Assert.All(team, p => Assert.Equal(p.GetAttackAttribute() + "+50", p.TextAttributeAttack.text));
+
+        // PSkill_4 hits one enemy.
+        var before = Healths();
+        Activate(3);
+        var hit = hits.Skip(3).Single();
+        Assert.Same(team[3], hit.Player);
+        Assert.Equal(before.Select((h, i) => e[i] == hit.Enemy ? h - hit.DamageApplied : h), Healths());
+        Assert.Empty(Host.Errors);
+    }
 }
