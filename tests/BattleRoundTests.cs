@@ -270,4 +270,53 @@ public class BattleRoundTests
         Assert.Equal(before.Select((h, i) => e[i] == hit.Enemy ? h - hit.DamageApplied : h), Healths());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void BeatingAFloorBringsTheNextAndBeatingTheBossFloorCountsTurnsAndWinsTheLevel()
+    {
+        Reg reg = Enter(1);
+        PlaceBoard("000000", "110000", "221133", "221133", "112233", "331122");
+        var e = Enemies;
+        Assert.Equal(new[] { e[0] }, reg.CurrentRoomEnemies);
+        Assert.False(UI.SpeedClearPanel.gameObject.activeSelf);
+        Line((0, 0), (0, 1), (0, 2), (0, 3), (0, 4), (0, 5), (1, 5), (1, 4), (1, 3), (1, 2));
+        RunUntil(() => reg.CurrentDungeonFloor == 2, 15f);
+        RunUntil(NewRound);
+        Assert.Equal("2/3", UI.BattleCircleStartAlertText.text);
+        Assert.Equal(e.Take(3), reg.CurrentRoomEnemies);
+        Assert.All(reg.CurrentRoomEnemies, x => Assert.True(x.IsAlive() && x.gameObject.activeSelf && Bar(x) == 100));
+        Assert.Equal(new[] { "3", "1", "2" }, e.Take(3).Select(x => x.TurnsTextMesh.text));
+        Assert.False(UI.SpeedClearPanel.gameObject.activeSelf);
+
+        // Three wounded enemies, three lines: each attack finds a living enemy.
+        void BeatRoom(params (int, int)[][] lines)
+        {
+            foreach (var x in reg.CurrentRoomEnemies.ToList()) x.ReduceHealth((int)x.GetCurrentHealth() - 1);
+            foreach (var line in lines) Line(line);
+        }
+        BeatRoom(new[] { (2, 0), (2, 1) }, new[] { (2, 2), (2, 3) }, new[] { (2, 4), (2, 5) });
+        RunUntil(() => reg.CurrentDungeonFloor == 3, 15f);
+        Assert.Equal(0, reg.NumberOfPlayerTurnsUsed);
+        RunUntil(NewRound);
+        Assert.Equal("3/3", UI.BattleCircleStartAlertText.text);
+        Assert.Equal(e.Take(2), reg.CurrentRoomEnemies);
+        Assert.All(reg.CurrentRoomEnemies, x => Assert.True(x.IsAlive() && Bar(x) == 100));
+        Assert.Equal(new[] { true, false }, e.Take(2).Select(x => x.BossIconFolder.gameObject.activeSelf));
+        Assert.True(UI.SpeedClearPanel.gameObject.activeSelf);
+        Assert.Equal("<size=24>Speed Clear:</size> <b>5</b>", UI.Text_NumberOfTurnsUsed.text);
+
+        // The boss floor counts each turn, skipped or played.
+        UI.OnClick_SkippedTurn();
+        Assert.Equal("<size=24>Speed Clear:</size> <b>4</b>", UI.Text_NumberOfTurnsUsed.text);
+        RunUntil(NewRound);
+        Assert.False(LevelWon.gameObject.activeSelf);
+        BeatRoom(new[] { (3, 0), (3, 1) }, new[] { (3, 2), (3, 3) });
+        RunUntil(() => LevelWon.gameObject.activeSelf, 15f);
+        Assert.Equal(2, reg.NumberOfPlayerTurnsUsed);
+        Assert.Equal("<size=24>Speed Clear:</size> <b>3</b>", UI.Text_NumberOfTurnsUsed.text);
+        Assert.Equal(3, reg.CurrentDungeonFloor);
+        Assert.True(reg.PlayingCutscene);
+        Assert.All(e.Take(2), x => Assert.False(x.IsAlive()));
+        Assert.Empty(Host.Errors);
+    }
 }
