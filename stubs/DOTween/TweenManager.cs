@@ -35,7 +35,7 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    Console.Error.WriteLine("DOTween: a tween failed and was killed (safe mode): " + e);
+                    UnityEngine.Debug.LogException(e);
                     KillOne(t);
                 }
                 if (t.completed) KillOne(t);
@@ -62,7 +62,7 @@ namespace DG.Tweening
                 {
                     t.playing = true;
                     try { t.AdvanceTo(t.FullDuration); }
-                    catch (Exception e) { Console.Error.WriteLine("DOTween: a tween failed while completing: " + e); }
+                    catch (Exception e) { UnityEngine.Debug.LogException(e); }
                 }
                 KillOne(t);
                 n++;
@@ -79,12 +79,12 @@ namespace DG.Tweening
             return n;
         }
 
-        /// <summary>Runs a callback; one that throws is reported on the error stream and the tween goes on (safe mode).</summary>
+        /// <summary>Runs a callback; one that throws is logged as Unity logs it, and the tween goes on (safe mode).</summary>
         internal static void Fire(TweenCallback cb)
         {
             if (cb == null) return;
             try { cb(); }
-            catch (Exception e) { Console.Error.WriteLine("DOTween: a tween callback threw: " + e); }
+            catch (Exception e) { UnityEngine.Debug.LogException(e); }
         }
 
         /// <summary>The eased position of x in 0..1 (no ease set: OutQuad, DOTween's default); exact at 0 and 1.</summary>
