@@ -61,7 +61,7 @@ public class Page_Characters_CharacterDetail : BaseNavigationPage
 
         var allCharacters = DatabaseManager.Instance.GetAllCharacters();
 
-        // Artefact, Transformer and Tool classes have no evolution chain and cannot be enhanced,
+        // The material classes (evolution, experience, socket) have no evolution chain and cannot be enhanced,
         // socketed or evolved.
         if (assignedCharacter.CharacterModel.CharacterClass == Constants.CharacterClasses.EvolutionMaterial || assignedCharacter.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial || assignedCharacter.CharacterModel.CharacterClass == Constants.CharacterClasses.SocketMaterial) {
             EvolutionPanel1.gameObject.SetActive(false);

@@ -81,7 +81,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
 
         var allChars = DatabaseManager.Instance.GetAllCharacters();
 
-        // Collects the save keys of every owned character that is not an InfinityStone.
+        // Collects the save keys of every owned character that is not a socket material.
         // AddCharacterListFilter later adds them to the picker filter, so only socket stones stay
         // selectable.
         foreach (var charac in Reg.Instance.CharacterProgression)
