@@ -610,9 +610,9 @@ public static class AttributeBodyMath
     public static Dictionary<int, int> AddSocketValuesToAttributes(ModelData_Character character, Dictionary<int, int> attributes) {
         // The socket values overwrite the bonus attribute slots, rather than adding to
         // them.
-        attributes[(int)Constants.Attributes.BonusAttack] = character.AttackSocketPower;
-        attributes[(int)Constants.Attributes.BonusDefence] = character.DefenceSocketPower;
-        attributes[(int)Constants.Attributes.BonusHealth] = character.HealthSocketPower;
+        attributes[Constants.Attributes.BonusAttack] = character.AttackSocketPower;
+        attributes[Constants.Attributes.BonusDefence] = character.DefenceSocketPower;
+        attributes[Constants.Attributes.BonusHealth] = character.HealthSocketPower;
         // Skill level is never reported below 1.
         attributes[6] = Mathf.Max(character.SkillLevel, 1);
 
@@ -629,13 +629,13 @@ public static class AttributeBodyMath
         int value = 0;
         // Each socket adds at most 10 attack, 15 defence or 20 health. An unknown socket type
         // gives 0.
-        if (socketType == (int)Constants.Attributes.BonusAttack) {
+        if (socketType == Constants.Attributes.BonusAttack) {
             value = (numberOfSockets * 10);
         }
-        if (socketType == (int)Constants.Attributes.BonusDefence) {
+        if (socketType == Constants.Attributes.BonusDefence) {
             value = (numberOfSockets * 15);
         }
-        if (socketType == (int)Constants.Attributes.BonusHealth) {
+        if (socketType == Constants.Attributes.BonusHealth) {
             value = (numberOfSockets * 20);
         }
 

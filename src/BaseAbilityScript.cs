@@ -491,7 +491,7 @@ public class PSkill_3 : BaseAbilityScript
 
 		foreach (var character in Reg.Instance.CurrentGameTeamCharacters) {
 			// Adds a flat 50 to each team member's attack. Casting again adds another 50.
-			character.AddFlatBonusToAttribute ((int)Constants.Attributes.BonusAttack, 50);
+			character.AddFlatBonusToAttribute (Constants.Attributes.BonusAttack, 50);
 			//effect
 			var buffEffect = ObjectPooler.Instance.GetPooledObject ("Effect_Buff_AttackUp");
 			buffEffect.transform.position = character.transform.position;

@@ -14,11 +14,11 @@ public class Button_CharacterListEnhance : MonoBehaviour
 		// fully.
 		transform.DOPunchScale(new Vector3(0.2f, 0.2f), 0.2f, 1, 1).OnComplete(() =>
 		{
-			MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_Home, (int)Constants.CharacterListActionTypes.SelectCharacterToEnhance);
+			MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_Home, Constants.CharacterListActionTypes.SelectCharacterToEnhance);
 			MenuScene_InterfaceManager.Instance.SetCharacterListInstructions("Choose Base Material");
 
 			// Filter by list
-			var fighters = DatabaseManager.Instance.GetAllCharacters().Where(q => q.CharacterClass == (int)Constants.CharacterClasses.EvolutionMaterial || q.CharacterClass == (int)Constants.CharacterClasses.ExperienceMaterial || q.CharacterClass == (int)Constants.CharacterClasses.SocketMaterial).ToList();
+			var fighters = DatabaseManager.Instance.GetAllCharacters().Where(q => q.CharacterClass == Constants.CharacterClasses.EvolutionMaterial || q.CharacterClass == Constants.CharacterClasses.ExperienceMaterial || q.CharacterClass == Constants.CharacterClasses.SocketMaterial).ToList();
 			foreach (var fighter in fighters)
 			{
 				MenuScene_InterfaceManager.Instance.AddCharacterClassFilter(fighter.CharacterClass);

@@ -13,7 +13,7 @@ public class Button_CharacterListEvolve : MonoBehaviour
 		MasterAudio.PlaySound("ui_page_onAppear");
         transform.DOPunchScale(new Vector3(0.2f, 0.2f), 0.3f, 1, 1).OnComplete(() =>
         {
-            MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_EvolveCharacter, (int)Constants.CharacterListActionTypes.SelectCharacterToEvolve);
+            MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_EvolveCharacter, Constants.CharacterListActionTypes.SelectCharacterToEvolve);
             MenuScene_InterfaceManager.Instance.SetCharacterListInstructions("Choose Base Material");
 
             // Gathers save keys of owned characters whose NextEvolutionForm is Guid.Empty, and

@@ -11,7 +11,7 @@ public class Button_CharacterListSocket : MonoBehaviour
         // Unlike Enhance and Evolve, no filter is added here, so the list shows every character.
         transform.DOPunchScale(new Vector3(0.2f, 0.2f), 0.3f, 1, 1).OnComplete(() =>
         {
-            MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_Home, (int)Constants.CharacterListActionTypes.SelectCharacterToSocket);
+            MenuScene_InterfaceManager.Instance.SetCharacterListConfig(MenuScene_InterfaceManager.Instance.Page_Lab_Home, Constants.CharacterListActionTypes.SelectCharacterToSocket);
             MenuScene_InterfaceManager.Instance.SetCharacterListInstructions("Choose Base Material");
             MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Characters_Home);
         });

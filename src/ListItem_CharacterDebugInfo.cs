@@ -46,12 +46,12 @@ public class ListItem_CharacterDebugInfo : MonoBehaviour
         TextAlignment.text = ((Constants.CharacterColourType)character.CharacterColour).ToString();
         TextLevelMaxLabel.text = "Lvl. " + character.MaxLevel;
         // A missing attribute key shows as 0, from the default KeyValuePair.
-        Text_Min_HP.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Health).Value.ToString();
-        Text_Min_Attack.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Attack).Value.ToString();
-        Text_Min_Defence.text = minAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Defence).Value.ToString();
-        Text_Max_HP.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Health).Value.ToString();
-        Text_Max_Attack.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Attack).Value.ToString();
-        Text_Max_Defence.text = maxAttributes.FirstOrDefault(q => q.Key == (int)Constants.Attributes.Defence).Value.ToString();
+        Text_Min_HP.text = minAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value.ToString();
+        Text_Min_Attack.text = minAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value.ToString();
+        Text_Min_Defence.text = minAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value.ToString();
+        Text_Max_HP.text = maxAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value.ToString();
+        Text_Max_Attack.text = maxAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value.ToString();
+        Text_Max_Defence.text = maxAttributes.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value.ToString();
 
 
 
