@@ -239,18 +239,19 @@ public class Page_LevelWon : MonoBehaviour
 		
 		int level = AttributeBodyMath.GetPlayerRankFromExperience(_originalPlayerExperience); // level before calcing bonus
         // Each Bits bonus is computed from the running total, so a later chest's bonus already
-        // includes the earlier bonuses.
+        // includes the earlier bonuses. The speed and no-continue chests pay only when they open,
+        // on the conditions TriggerLevelWonAnimations checks.
         if (_rewardTypeCleared == Constants.RewardTypes.Bit)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
 
-        if (_rewardTypeSpeed == Constants.RewardTypes.Bit)
+        if (_rewardTypeSpeed == Constants.RewardTypes.Bit && Reg.Instance.NumberOfPlayerTurnsUsed <= Reg.Instance.CurrentQuest.MaxNumberOfTurnsForReward)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }
 
-        if (_rewardTypeNoContinue == Constants.RewardTypes.Bit)
+        if (_rewardTypeNoContinue == Constants.RewardTypes.Bit && !Reg.Instance.ContinueUsed)
         {
             _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
         }

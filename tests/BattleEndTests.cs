@@ -38,9 +38,9 @@ public class BattleEndTests
         Reg reg = EnterQuest();
         int bits = reg.PlayerAccountProgression.BitsAttained, owned = reg.CharacterProgression.Count;
         Guid quest = reg.CurrentQuest.QuestSaveKey;
-        reg.NumberOfPlayerTurnsUsed = reg.CurrentQuest.MaxNumberOfTurnsForReward; // just within: the turns chest opens
+        reg.NumberOfPlayerTurnsUsed = reg.CurrentQuest.MaxNumberOfTurnsForReward + 1; // one over: the turns chest stays shut
         reg.ContinueUsed = true; // the no-continue chest stays shut
-        Host.SeedRandom(7); // the chests roll bits, crate, bits
+        Host.SeedRandom(1); // all three chests roll bits
         // The last floor beaten: the round's end check calls this (GameScene_InterfaceManager.TryEndCurrentBattleRound).
         typeof(GameScene_InterfaceManager).GetMethod("LevelCompleteSequence", BindingFlags.Instance | BindingFlags.NonPublic)
             .Invoke(BattleScene.UI, null);
@@ -50,9 +50,9 @@ public class BattleEndTests
         page.OnClick_ClearFirstClearModel();
         Host.Run(2);
         Assert.True(page.SpecialRewardNextButton.gameObject.activeSelf);
-        Assert.Equal(new[] { "BitIcon", "CrateIcon", null }, page.UnlockRewardIcon.Select(i => i.gameObject.activeSelf ? i.sprite.name : null));
-        // 1720 bits, then 30% (rank 1) more for each chest that rolled bits: the clear and the no-continue chest.
-        Assert.Equal("+2907", page.QuestRewardBitsAquired.text);
+        Assert.Equal(new[] { "BitIcon", null, null }, page.UnlockRewardIcon.Select(i => i.gameObject.activeSelf ? i.sprite.name : null));
+        // 1720 bits, then 30% (rank 1) more for each opened chest that rolled bits: the clear chest alone.
+        Assert.Equal("+2236", page.QuestRewardBitsAquired.text);
 
         page.OnClick_OpenRewardResultsScreen();
         Host.Run(8);
@@ -72,7 +72,7 @@ public class BattleEndTests
         reg.ResetProperties();
         reg.Load();
         Assert.Equal(210, reg.PlayerAccountProgression.ExperienceGained);
-        Assert.Equal(bits + 2907, reg.PlayerAccountProgression.BitsAttained);
+        Assert.Equal(bits + 2236, reg.PlayerAccountProgression.BitsAttained);
         Assert.Equal(new[] { quest }, reg.QuestProgression.Select(q => q.QuestSaveKey));
         var characters = DatabaseManager.Instance.GetAllCharacters();
         Assert.Equal(crateIcons.Select(i => i.sprite.name), reg.CharacterProgression.Skip(owned)
