@@ -322,15 +322,15 @@ public static class CharacterEvolutionMath
 		int colourWeighting = 100;
 		int baseWeighting = 1;
 
-		int rainbowCount = materials.Count(q => q.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial && q.CharacterModel.CharacterColour == Constants.ElementColours.Rainbow);
+		List<ModelData_Character> rainbowMaterials = materials.Where(q => q.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial && q.CharacterModel.CharacterColour == Constants.ElementColours.Rainbow).ToList();
 
-		for (int i = 0; i < rainbowCount; i++)
+		for (int i = 0; i < rainbowMaterials.Count; i++)
 		{
 			rainbowWeighting += 100;
 			colourWeighting += 10;
 			baseWeighting += 1;
 
-			if (materials[i].CharacterModel.CharacterColour == baseMaterialColour)
+			if (rainbowMaterials[i].CharacterModel.CharacterColour == baseMaterialColour)
 			{
 				rainbowWeighting += 100;
 				colourWeighting += 10;

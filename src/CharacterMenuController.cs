@@ -43,8 +43,9 @@ public class CharacterMenuController : MonoBehaviour
 	// type: once
 	protected void OnDestroy()
 	{
-		// Clears the static reference, so Instance returns null once the scene has been unloaded.
-		if (_characterMenuController != null) {
+		// Clears the static reference when this is the registered instance, so Instance returns
+		// null once the scene has been unloaded.
+		if (_characterMenuController == this) {
 			_characterMenuController = null;
 		}
 	}

@@ -28,9 +28,8 @@ public class DatabaseManager : MonoBehaviour {
     }
 
     protected void OnDestroy() {
-        // This clears the static reference even when the instance being destroyed is not the
-        // registered one.
-        if (_databaseManager != null) {
+        // Clears the static reference only when this is the registered instance.
+        if (_databaseManager == this) {
             _databaseManager = null;
         }
     }

@@ -34,6 +34,11 @@ public class ListItem_Quest : MonoBehaviour
         Messenger.AddListener<GenericMessage>(Constants.Messages.Player_Energy_Refreshed.ToString(), Player_Energy_Refreshed);
     }
 
+    void OnDestroy()
+    {
+        Messenger.RemoveListener<GenericMessage>(Constants.Messages.Player_Energy_Refreshed.ToString(), Player_Energy_Refreshed);
+    }
+
     /// <summary>
     /// Set quest and update the label
     /// </summary>

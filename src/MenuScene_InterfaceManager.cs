@@ -88,7 +88,6 @@ public class MenuScene_InterfaceManager : MonoBehaviour
 
     /// <summary>
     /// Turning each page on and then off lets its Awake run once while it stays hidden at start.
-    /// Page_Lab_SetupTeam is set inactive in both passes, so its Awake is not forced here.
     /// </summary>
     private void ForceRunAwakeCalls()
     {
@@ -100,7 +99,7 @@ public class MenuScene_InterfaceManager : MonoBehaviour
         Page_Characters_CharacterDetail.gameObject.SetActive(true);
         Page_Lab_EnhanceCharacter.gameObject.SetActive(true);
         Page_Lab_EvolveCharacter.gameObject.SetActive(true);
-        Page_Lab_SetupTeam.gameObject.SetActive(false);
+        Page_Lab_SetupTeam.gameObject.SetActive(true);
         Page_Lab_CharacterUpgradeComparison.gameObject.SetActive(true);
 
         Page_Battle_CampaignList.gameObject.SetActive(false);

@@ -94,9 +94,10 @@ public static class NavigationAnimations{
             // Puts the top bar back at y = -586 rather than at zero.
             topPanel.anchoredPosition = new Vector2(0, -586);
             panelTitle.anchoredPosition = new Vector2(0, panelTitle.anchoredPosition.y);
-            // Reads panelTitleTextMesh unguarded, so a title without TextMeshProUGUI throws here
-            // even though the fade was skipped.
-            panelTitle.GetComponent<TextMeshProUGUI>().color = new Color(panelTitleTextMesh.color.r, panelTitleTextMesh.color.g, panelTitleTextMesh.color.b, 1);
+            // A title without TextMeshProUGUI was not faded, so there is no alpha to restore.
+            if(panelTitleTextMesh != null) {
+                panelTitle.GetComponent<TextMeshProUGUI>().color = new Color(panelTitleTextMesh.color.r, panelTitleTextMesh.color.g, panelTitleTextMesh.color.b, 1);
+            }
             panelToShow.GetComponent<BaseNavigationPage>().PanelTransition_OnAppear();
             animationReset.OriginGameObject.SetActive(false);
            

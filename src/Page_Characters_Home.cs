@@ -52,6 +52,7 @@ public sealed class Page_Characters_Home : BaseNavigationPage
         // SetCharacterListInstructions set.
         if (_currentActionType == Constants.CharacterListActionTypes.ViewCharacterDetails) {
             InstructionsPanel.gameObject.SetActive(false);
+            CharacterGridLayoutGroup.padding.top = Mathf.RoundToInt(ListPaddingTopWithoutInstructions);
             TopPanelSortCharacters.gameObject.SetActive(true);
 
             NavigationAnimations.OnAppear_SlideTopBarAndPanelIntoView(TopPanel, ContentPanel, this.transform);

@@ -104,9 +104,8 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
 
         int numberOfCharactersThatMayBeEvolved = 0;
 
-        // This is a working copy of the inventory: counts are taken from it and the matched
-        // entries are then removed, so a material listed twice in the recipe counts as owned only
-        // for its first slot.
+        // This is a working copy of the inventory: counts are taken from it and one matched entry
+        // is then removed per slot, so a material listed twice in the recipe needs two copies.
         var mustRemovedMaterialsFromInventory = new List<Reg.CharacterProgress>(Reg.Instance.CharacterProgression);
         // The recipe is listed afresh on every call, also when the same character is set again.
         _materials.Clear();
@@ -124,7 +123,7 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
 
             _materials.Add(new ModelData_Character { CharacterModel = thisSlot });
 
-            mustRemovedMaterialsFromInventory.RemoveAll(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]);
+            mustRemovedMaterialsFromInventory.Remove(mustRemovedMaterialsFromInventory.FirstOrDefault(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]));
 
             // A slot counts as fillable when at least one matching entry remains, so one of each
             // listed material is enough.

@@ -282,11 +282,17 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
     /// </summary>
     public void OnClick_FuseMaterials()
     {
-        // Does nothing once the character has reached its maximum socket count. The per-stone loop
-        // below does not check this limit.
+        // Does nothing once the character has reached its maximum socket count.
         if (_baseAssignedCharacter.NumberOfSocketsUsed >= CharacterEvolutionMath.GetMaxSocketCount(_baseAssignedCharacter.CharacterModel.Rarity, _baseAssignedCharacter.CharacterModel.HiddenTier))
         {
             return;
+        }
+
+        // Only as many stones as there are free sockets are fused and consumed; the rest stay owned.
+        var freeSocketCount = CharacterEvolutionMath.GetMaxSocketCount(_baseAssignedCharacter.CharacterModel.Rarity, _baseAssignedCharacter.CharacterModel.HiddenTier) - _baseAssignedCharacter.NumberOfSocketsUsed;
+        if (this._materials.Count > freeSocketCount)
+        {
+            this._materials.RemoveRange(freeSocketCount, this._materials.Count - freeSocketCount);
         }
 
         // Disables interface buttons during the sequence. OnClick_ClaimFusionResult and

@@ -165,9 +165,11 @@ public class Panel_CharacterStats : MonoBehaviour
             // not left on screen.
             _textPSkillDescription.text = string.Empty;
             TryGetPSkillScript(assignedCharacter);
-            // Unlike the G skill below, this dereferences the script without a null check, so a
-            // model with no PSkill throws here.
-            _textPSkillDescription.text = _pskillScript.GetAbilityDescription();
+            // As with the G skill below, a model with no PSkill leaves the text blank.
+            if (_pskillScript != null)
+            {
+                _textPSkillDescription.text = _pskillScript.GetAbilityDescription();
+            }
         }
         if (_textGSkillDescription != null)
         {
@@ -184,7 +186,10 @@ public class Panel_CharacterStats : MonoBehaviour
             // Reuses the script built for the description when that field is assigned; it is only
             // created here when the description field is absent.
             TryGetPSkillScript(assignedCharacter);
-            _textPSkillTitle.text = _pskillScript.GetAbilityName();
+            if (_pskillScript != null)
+            {
+                _textPSkillTitle.text = _pskillScript.GetAbilityName();
+            }
         }
         if (_textGSkillTitle != null)
         {
@@ -243,7 +248,7 @@ public class Panel_CharacterStats : MonoBehaviour
     }
 
     /// <summary>
-    /// skillLevel is accepted but never assigned, so SkillLevel keeps its default value.
+    /// Preview of a hero with no save data at the given socket count and skill level.
     /// </summary>
     public Dictionary<int, int> SetCharacter(Model_Character characterModel, int numberOfSocketsUsed, int skillLevel)
     {
@@ -252,7 +257,8 @@ public class Panel_CharacterStats : MonoBehaviour
             CharacterModel = characterModel,
             CharacterLevel = 1,
             ExperienceGained = 0,
-            NumberOfSocketsUsed = numberOfSocketsUsed
+            NumberOfSocketsUsed = numberOfSocketsUsed,
+            SkillLevel = skillLevel
         };
         return SetCharacter(assignedCharacter);
     }
@@ -281,8 +287,7 @@ public class Panel_CharacterStats : MonoBehaviour
         int num8 = newCharacter.SkillLevel - oldCharacter.SkillLevel;
         if (_textAttackValue != null)
         {
-            // Zero or negative gains use the grey style. That helper still prefixes "+", so a drop
-            // of 3 reads "+-3".
+            // Zero or negative gains use the grey style, signed as they are: a drop of 3 reads "-3".
             _textAttackValue.text = ((num2 > 0) ? GetImprovedStatColour(num2) : GetDefaultStatColur(num2));
         }
         if (_textDefenceValue != null)
@@ -316,7 +321,7 @@ public class Panel_CharacterStats : MonoBehaviour
             }
             else
             {
-                _textSkillLevelValue.text = "Skill Lv. <color=#4A4A4AFF>+" + num8 + "</color>";
+                _textSkillLevelValue.text = "Skill Lv. <color=#4A4A4AFF>" + num8.ToString("+0;-0;+0") + "</color>";
             }
         }
     }
@@ -328,7 +333,7 @@ public class Panel_CharacterStats : MonoBehaviour
 
     private string GetDefaultStatColur(int attribute)
     {
-        return $"<color=#4A4A4AFF>+{attribute}</color>";
+        return $"<color=#4A4A4AFF>{attribute:+0;-0;+0}</color>";
     }
 
     /// <summary>

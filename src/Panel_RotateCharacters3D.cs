@@ -114,8 +114,10 @@ public class Panel_RotateCharacters3D : MonoBehaviour
 
     public void PressEvent(BaseEventData eventData)
     {
-        // Clears the coast speed and cancels any snap tween, so a press stops the model at once.
+        // Clears the coast speed and the previous delta and cancels any snap tween, so a press stops
+        // the model at once and the next drag starts afresh.
         _lastPointerDifferenceX = 0;
+        _lastPointerDeltaX = 0;
         _inputDown = true;
         _isTweening = false;
         ElementToSpin.DOKill();

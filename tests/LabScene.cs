@@ -262,6 +262,7 @@ public class LabScene
         Menu.Page_Lab_EnhanceCharacter = Enhance.transform;
 
         Evolve = Page<Page_Lab_EvolveCharacter>("Page_Lab_EvolveCharacter");
+        Evolve.PanelTitle = Rect("TitleImage", Evolve.TopPanel); // a title with no text, which the title fade skips
         c = Evolve.ContentPanel;
         Evolve.CurrentCharacterStatsPanel = Stats("Current", c);
         Evolve.NextCharacterStatsPanel = Stats("Next", c);

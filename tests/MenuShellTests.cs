@@ -98,6 +98,12 @@ public class MenuShellTests
         Assert.Equal("Energy: 3", item.EnergyCostText.text);
         var saved = MenuScene.ReloadSave();
         Assert.Equal((9, 11), (saved.PrismsAttained, saved.CurrentEnergy));
+        // A destroyed entry no longer hears the energy refresh.
+        UnityEngine.Object.Destroy(item.gameObject);
+        Host.Frame();
+        Reg.Instance.PlayerAccountProgression.CurrentEnergy = 0;
+        Messenger.Broadcast(Constants.Messages.Player_Energy_Refreshed.ToString(), new GenericMessage());
+        Assert.Equal("Energy: 3", item.EnergyCostText.text);
         Assert.Empty(Host.Errors);
     }
 
