@@ -62,13 +62,13 @@ public class BallSpawner : MonoBehaviour {
 
         for (var i = 0; i < ballNumbersToSpawn.Count; i++)
         {
-            // Later balls in a group spread wider, e.g. the fourth lands within ±1.2 in x and up
-            // to 1.2 above.
+            // Later balls in a group spread wider around the spawner, e.g. the fourth lands within
+            // ±1.2 in x and up to 1.2 above.
             float newX = Random.Range(-(i * .4f), (i * .4f));
 
             float newY = Random.Range(0, (i * .4f));
 
-            var headObj = CreateBallGameObject(new Vector3(newX, transform.position.y + newY, transform.position.z), ballNumbersToSpawn[i], ballNumbersToSpawn[i]);
+            var headObj = CreateBallGameObject(new Vector3(transform.position.x + newX, transform.position.y + newY, transform.position.z), ballNumbersToSpawn[i], ballNumbersToSpawn[i]);
 
             Reg.Instance.NumberOfBalls++;
         }

@@ -60,6 +60,8 @@ public class BaseAbilityScript
 	{
 		Messenger.RemoveListener<GenericMessage> (Constants.Messages.CharacterAbility_PSkill_OnStart.ToString (), TriggerPSkill);
 		Messenger.RemoveListener<PlayerSkillUsedMessage> (Constants.Messages.CharacterAbility_GSkill_OnStart.ToString (), TriggerGSkill);
+
+		Messenger.RemoveListener<GenericMessage> (Constants.Messages.CharacterAbility_GSkill_AddDuration.ToString (), AddGSkillCutSceneDuration);
 	}
 
 	private void TriggerPSkill(GenericMessage message)

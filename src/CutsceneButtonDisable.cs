@@ -31,6 +31,13 @@ public class CutsceneButtonDisable : MonoBehaviour
             SetButtonEnabled);
     }
 
+    void OnDestroy()
+    {
+        Messenger.RemoveListener<GenericMessage>(
+            Constants.Messages.Interface_Buttons_SetEnabled.ToString(),
+            SetButtonEnabled);
+    }
+
     void SetButtonEnabled(GenericMessage message)
     {
         var interactable = message.BoolValue;

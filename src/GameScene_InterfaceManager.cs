@@ -779,8 +779,8 @@ public class GameScene_InterfaceManager : MonoBehaviour
         foreach (var enemy in Reg.Instance.CurrentRoomEnemies)
         {
             // Each enemy starts its turn-counter animation. The interval below waits on the
-            // returned delay plus 0.8s.
-            delayLongest = enemy.AnimationTurnToAttackDecrease();
+            // longest returned delay plus 0.8s.
+            delayLongest = Mathf.Max(delayLongest, enemy.AnimationTurnToAttackDecrease());
         }
 
         turnsSequence.AppendInterval(delayLongest + 0.8f); // Max delay to end the animation on the TurnsUI

@@ -94,7 +94,7 @@ public class ObjectPooler : MonoBehaviour
         return null;
 
       var obj = GameObject.Instantiate(baseGameObject) as GameObject;
-      obj.transform.SetParent(_objectPoolsParent);
+      obj.transform.SetParent(_objectPoolsParent.FindChild(objectPoolGroupName + "s"));
       obj.SetActive(false);
       objPoolGroup.Add(obj);
       return obj;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class RigidbodyPause : MonoBehaviour
 {
 	private Vector2 _velocity;
-	private Vector2 angularVelocity;
+	private float angularVelocity;
 
 	private Rigidbody2D _rigidbody2d;
 
@@ -17,8 +17,9 @@ public class RigidbodyPause : MonoBehaviour
 	public void Pause()
 	{
 		_velocity = _rigidbody2d.velocity;
-		// Velocity is saved before switching to Static, and UnPause restores it after going back
-		// to Dynamic.
+		angularVelocity = _rigidbody2d.angularVelocity;
+		// Velocity and spin are saved before switching to Static, and UnPause restores them after
+		// going back to Dynamic.
 		_rigidbody2d.bodyType = RigidbodyType2D.Static;
 	}
 
@@ -30,5 +31,6 @@ public class RigidbodyPause : MonoBehaviour
 		}
 		_rigidbody2d.bodyType = RigidbodyType2D.Dynamic;
 		_rigidbody2d.velocity = _velocity;
+		_rigidbody2d.angularVelocity = angularVelocity;
 	}
 }

@@ -163,6 +163,11 @@ public class SmallScriptTests
         Host.Run(0.3f);
         Assert.True(button.interactable);
         Assert.Equal(1f, group.alpha, 3);
+        // A destroyed button no longer hears the message.
+        Object.Destroy(button.gameObject);
+        Host.Frame();
+        Messenger.Broadcast(Constants.Messages.Interface_Buttons_SetEnabled.ToString(), new GenericMessage { BoolValue = false });
+        Assert.True(button.interactable);
         Assert.Empty(Host.Errors);
     }
 

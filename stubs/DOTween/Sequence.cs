@@ -5,7 +5,8 @@ using System.Collections.Generic;
 namespace DG.Tweening
 {
     /// <summary>Tweens and callbacks placed at times. As the sequence's time passes them, tweens start and
-    /// run by its clock and callbacks fire once, in timeline order (ties in the order they were added).</summary>
+    /// run by its clock and callbacks fire once, in timeline order (ties in the order they were added).
+    /// As in DOTween, nothing more can be added once it has started.</summary>
     public sealed class Sequence : Tween
     {
         sealed class Item
@@ -35,7 +36,7 @@ namespace DG.Tweening
         /// <summary>Takes t over (it no longer runs on its own) and places it at the given time plus its delay.</summary>
         internal void AddTween(double at, Tween t)
         {
-            if (t == null || t == this || t.killed || t.owner != null) return;
+            if (t == null || t == this || t.killed || t.owner != null || started) return;
             TweenManager.Remove(t);
             t.owner = this;
             if (t.loops < 0) t.loops = 1;
@@ -43,7 +44,7 @@ namespace DG.Tweening
             Place(new Item { at = at + t.delay, tween = t });
         }
 
-        internal void AddCallback(double at, TweenCallback cb) => Place(new Item { at = at, callback = cb });
+        internal void AddCallback(double at, TweenCallback cb) { if (!started) Place(new Item { at = at, callback = cb }); }
 
         internal override void Startup() { }
 

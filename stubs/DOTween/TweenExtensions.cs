@@ -13,7 +13,7 @@ namespace DG.Tweening
 
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.AddTween(atPosition, t); return s; }
 
-        public static Sequence AppendInterval(this Sequence s, float interval) { s.duration += interval; return s; }
+        public static Sequence AppendInterval(this Sequence s, float interval) { if (!s.started) s.duration += interval; return s; }
 
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.AddCallback(s.duration, callback); return s; }
 
@@ -54,5 +54,7 @@ namespace DG.Tweening
         public static T Pause<T>(this T t) where T : Tween { if (t != null && t.owner == null) t.playing = false; return t; }
 
         public static T Play<T>(this T t) where T : Tween { if (t != null && t.owner == null) t.playing = true; return t; }
+
+        public static void Kill(this Tween t) => TweenManager.Kill(x => x == t, false);
     }
 }
