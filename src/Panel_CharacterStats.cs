@@ -315,13 +315,13 @@ public class Panel_CharacterStats : MonoBehaviour
         {
             if (num8 > 0)
             {
-                // Green and grey here match the colours from the two helpers below, written inline
-                // with the "Skill Lv." prefix.
+                // Green here matches the colour of GetImprovedStatColour below, written inline with
+                // the "Skill Lv." prefix; grey goes through GetDefaultStatColur.
                 _textSkillLevelValue.text = "Skill Lv. <color=#00D90AFF>+" + num8 + "</color>";
             }
             else
             {
-                _textSkillLevelValue.text = "Skill Lv. <color=#4A4A4AFF>" + num8.ToString("+0;-0;+0") + "</color>";
+                _textSkillLevelValue.text = "Skill Lv. " + GetDefaultStatColur(num8);
             }
         }
     }
