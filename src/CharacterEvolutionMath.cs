@@ -18,7 +18,7 @@ public static class CharacterEvolutionMath
 		List<ModelData_Character> materials
 	)
 	{
-		int num = 0;
+		int totalExperience = 0;
 
 		foreach (ModelData_Character material in materials)
 		{
@@ -29,27 +29,27 @@ public static class CharacterEvolutionMath
 			}
 
 			// Each material is worth at least 100 experience, even when it has gained none.
-			float num2 = Mathf.Max(material.ExperienceGained, 100);
-			float num3 = 1f;
+			float baseExperience = Mathf.Max(material.ExperienceGained, 100);
+			float multiplier = 1f;
 
 			if (
 				material.CharacterModel.CharacterClass == Constants.CharacterClasses.ExperienceMaterial
 			)
 			{
-				num2 += (1000 * material.CharacterModel.HiddenTier);
-				num3 = (1f + (0.1f * material.CharacterModel.HiddenTier));
+				baseExperience += (1000 * material.CharacterModel.HiddenTier);
+				multiplier = (1f + (0.1f * material.CharacterModel.HiddenTier));
 			}
 			if (baseCharacter.CharacterModel.CharacterColour == material.CharacterModel.CharacterColour)
 			{
-				num3 += 0.5f;
+				multiplier += 0.5f;
 			}
 
 			// The base is rounded before the multiplier is applied, and the product is rounded
 			// again.
-			num += Mathf.RoundToInt(Mathf.RoundToInt(num2) * num3);
+			totalExperience += Mathf.RoundToInt(Mathf.RoundToInt(baseExperience) * multiplier);
 		}
 
-		return num;
+		return totalExperience;
 	}
 
 	/// <summary>
@@ -60,33 +60,29 @@ public static class CharacterEvolutionMath
 		List<ModelData_Character> materials
 	)
 	{
-		int num = 0;
+		int skillLevels = 0;
 
 		foreach (ModelData_Character material in materials)
 		{
 			if (IsSkillUpMaterial(material.CharacterModel.CharacterID))
 			{
-				num++;
+				skillLevels++;
 			}
 		}
 
-		return num;
+		return skillLevels;
 	}
 
 	public static int GetCostOfEnhancementFusion(int baseMaterialLevel, int numberOfMaterials)
 	{
 		// Example: a level 5 base with 3 materials costs 5 * 300 = 1500.
-		int num = baseMaterialLevel * (100 * numberOfMaterials);
-
-		return num;
+		return baseMaterialLevel * (100 * numberOfMaterials);
 	}
 
 	public static int GetCostFromSocketCount(int numberOfMaterials, int totalNumberOfSockets)
 	{
 		// Example: 3 materials and 4 sockets cost round(1200 * 0.75) = 900.
-		int num = Mathf.RoundToInt((totalNumberOfSockets * (100 * numberOfMaterials)) * 0.75f);
-
-		return num;
+		return Mathf.RoundToInt((totalNumberOfSockets * (100 * numberOfMaterials)) * 0.75f);
 	}
 
 	/// <summary>
@@ -185,9 +181,7 @@ public static class CharacterEvolutionMath
 			characterPool.AddRange(UnityHelper.GetRandomItemsFromList(supercharges, numberOfSuperCharges));
 		}
 
-		Model_Character character = UnityHelper.GetRandomItemFromList(characterPool);
-
-		return character;
+		return UnityHelper.GetRandomItemFromList(characterPool);
 	}
 
 	/// <summary>
@@ -253,7 +247,7 @@ public static class CharacterEvolutionMath
 
 		int result;
 
-		// A lower pool roll gives a higher boost. ATK spans 1–10, DEF 1–7 and SPEED 1–15, and any
+		// A lower pool roll gives a higher boost. ATK spans 1–10, DEF 1–7 and HEALTH 1–15, and any
 		// other attribute gives 1.
 		switch (attributeType)
 		{
@@ -268,9 +262,9 @@ public static class CharacterEvolutionMath
 				result = def;
 				break;
 			case Constants.Attributes.Health:
-				int speedValue = GetRandomAmountFromDistributionPool(numberOfLuckMats, 15);
-				int speed = 16 - speedValue;
-				result = speed;
+				int healthValue = GetRandomAmountFromDistributionPool(numberOfLuckMats, 15);
+				int health = 16 - healthValue;
+				result = health;
 				break;
 			default:
 				result = 1;
