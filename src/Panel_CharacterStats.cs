@@ -103,15 +103,15 @@ public class Panel_CharacterStats : MonoBehaviour
         if (_textAttackValue != null)
         {
             // Shown as base plus bonus, not summed; base 120 and bonus 30 display as "120+30".
-            _textAttackValue.text = $"{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 1).Value}+{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 4).Value}";
+            _textAttackValue.text = $"{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Attack).Value}+{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusAttack).Value}";
         }
         if (_textDefenceValue != null)
         {
-            _textDefenceValue.text = $"{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 2).Value}+{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 5).Value}";
+            _textDefenceValue.text = $"{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Defence).Value}+{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusDefence).Value}";
         }
         if (_textHealthValue != null)
         {
-            _textHealthValue.text = $"{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 0).Value}+{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 3).Value}";
+            _textHealthValue.text = $"{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Health).Value}+{attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusHealth).Value}";
         }
         if (_experienceProgressBar != null)
         {
@@ -136,7 +136,7 @@ public class Panel_CharacterStats : MonoBehaviour
         }
         if (_textSkillLevelValue != null)
         {
-            _textSkillLevelValue.text = "Skill Lv." + attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 6).Value;
+            _textSkillLevelValue.text = "Skill Lv." + attributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.SkillLevel).Value;
             if (_appendSkillLevelMaxValue)
             {
                 _textSkillLevelValue.text += "   MaxLv.5";
@@ -216,20 +216,20 @@ public class Panel_CharacterStats : MonoBehaviour
     public Dictionary<int, int> SetCharacter(Guid characterKey)
     {
         Reg.CharacterProgress characterProgress = Reg.Instance.CharacterProgression.FirstOrDefault((Reg.CharacterProgress q) => q.CharacterSaveKey == characterKey);
-        Model_Character model_Character = DatabaseManager.Instance.GetAllCharacters().FirstOrDefault((Model_Character q) => q.CharacterID == characterProgress.CharacterID);
-        ModelData_Character modelData_Character = new ModelData_Character();
-        modelData_Character.ExperienceGained = characterProgress.ExperienceGained;
-        modelData_Character.CharacterModel = model_Character;
+        Model_Character characterModel = DatabaseManager.Instance.GetAllCharacters().FirstOrDefault((Model_Character q) => q.CharacterID == characterProgress.CharacterID);
+        ModelData_Character character = new ModelData_Character();
+        character.ExperienceGained = characterProgress.ExperienceGained;
+        character.CharacterModel = characterModel;
         // Level is derived from stored experience, so CharacterModel must be set before this line
         // reads EvolutionLevel and MaxLevel.
-        modelData_Character.CharacterLevel = AttributeBodyMath.GetLevelFromExperience(modelData_Character.ExperienceGained, modelData_Character.CharacterModel.EvolutionLevel, modelData_Character.CharacterModel.MaxLevel);
-        modelData_Character.CharacterSaveKey = characterProgress.CharacterSaveKey;
-        modelData_Character.NumberOfSocketsUsed = characterProgress.NumberOfSocketsUsed;
-        modelData_Character.AttackSocketPower = characterProgress.AttackSocketPower;
-        modelData_Character.DefenceSocketPower = characterProgress.DefenceSocketPower;
-        modelData_Character.HealthSocketPower = characterProgress.HealthSocketPower;
-        modelData_Character.SkillLevel = characterProgress.SkillLevel;
-        return SetCharacter(modelData_Character);
+        character.CharacterLevel = AttributeBodyMath.GetLevelFromExperience(character.ExperienceGained, character.CharacterModel.EvolutionLevel, character.CharacterModel.MaxLevel);
+        character.CharacterSaveKey = characterProgress.CharacterSaveKey;
+        character.NumberOfSocketsUsed = characterProgress.NumberOfSocketsUsed;
+        character.AttackSocketPower = characterProgress.AttackSocketPower;
+        character.DefenceSocketPower = characterProgress.DefenceSocketPower;
+        character.HealthSocketPower = characterProgress.HealthSocketPower;
+        character.SkillLevel = characterProgress.SkillLevel;
+        return SetCharacter(character);
     }
 
     /// <summary>
@@ -270,33 +270,33 @@ public class Panel_CharacterStats : MonoBehaviour
     /// </summary>
     public void SetCharacterDifferenceStats(ModelData_Character oldCharacter, ModelData_Character newCharacter)
     {
-        Dictionary<int, int> dictionary = AttributeBodyMath.TryGetAttributes(oldCharacter);
-        Dictionary<int, int> dictionary2 = AttributeBodyMath.TryGetAttributes(newCharacter);
-        int num = newCharacter.CharacterLevel - oldCharacter.CharacterLevel;
-        int num2 = dictionary2.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 1).Value - dictionary.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 1).Value;
-        int num3 = dictionary2.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 2).Value - dictionary.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 2).Value;
-        int num4 = dictionary2.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 0).Value - dictionary.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 0).Value;
-        int num5 = dictionary2.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 4).Value - dictionary.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 4).Value;
-        int num6 = dictionary2.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 5).Value - dictionary.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 5).Value;
-        int num7 = dictionary2.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 3).Value - dictionary.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == 3).Value;
+        Dictionary<int, int> oldAttributes = AttributeBodyMath.TryGetAttributes(oldCharacter);
+        Dictionary<int, int> newAttributes = AttributeBodyMath.TryGetAttributes(newCharacter);
+        int levelGain = newCharacter.CharacterLevel - oldCharacter.CharacterLevel;
+        int attackGain = newAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Attack).Value - oldAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Attack).Value;
+        int defenceGain = newAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Defence).Value - oldAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Defence).Value;
+        int healthGain = newAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Health).Value - oldAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.Health).Value;
+        int bonusAttackGain = newAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusAttack).Value - oldAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusAttack).Value;
+        int bonusDefenceGain = newAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusDefence).Value - oldAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusDefence).Value;
+        int bonusHealthGain = newAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusHealth).Value - oldAttributes.FirstOrDefault((KeyValuePair<int, int> q) => q.Key == Constants.Attributes.BonusHealth).Value;
         // Each displayed gain is the base change plus the bonus change; attack going from 100+20
         // to 110+25 shows "+15".
-        num2 += num5;
-        num3 += num6;
-        num4 += num7;
-        int num8 = newCharacter.SkillLevel - oldCharacter.SkillLevel;
+        attackGain += bonusAttackGain;
+        defenceGain += bonusDefenceGain;
+        healthGain += bonusHealthGain;
+        int skillLevelGain = newCharacter.SkillLevel - oldCharacter.SkillLevel;
         if (_textAttackValue != null)
         {
             // Zero or negative gains use the grey style, signed as they are: a drop of 3 reads "-3".
-            _textAttackValue.text = ((num2 > 0) ? GetImprovedStatColour(num2) : GetDefaultStatColur(num2));
+            _textAttackValue.text = ((attackGain > 0) ? GetImprovedStatColour(attackGain) : GetDefaultStatColur(attackGain));
         }
         if (_textDefenceValue != null)
         {
-            _textDefenceValue.text = ((num3 > 0) ? GetImprovedStatColour(num3) : GetDefaultStatColur(num3));
+            _textDefenceValue.text = ((defenceGain > 0) ? GetImprovedStatColour(defenceGain) : GetDefaultStatColur(defenceGain));
         }
         if (_textHealthValue != null)
         {
-            _textHealthValue.text = ((num4 > 0) ? GetImprovedStatColour(num4) : GetDefaultStatColur(num4));
+            _textHealthValue.text = ((healthGain > 0) ? GetImprovedStatColour(healthGain) : GetDefaultStatColur(healthGain));
         }
         if (_textLevelValue != null)
         {
@@ -308,32 +308,32 @@ public class Panel_CharacterStats : MonoBehaviour
             }
             else
             {
-                _textLevelValue.text = ((num > 0) ? GetImprovedStatColour(num) : GetDefaultStatColur(num));
+                _textLevelValue.text = ((levelGain > 0) ? GetImprovedStatColour(levelGain) : GetDefaultStatColur(levelGain));
             }
         }
         if (_textSkillLevelValue != null)
         {
-            if (num8 > 0)
+            if (skillLevelGain > 0)
             {
                 // Green here matches the colour of GetImprovedStatColour below, written inline with
                 // the "Skill Lv." prefix; grey goes through GetDefaultStatColur.
-                _textSkillLevelValue.text = "Skill Lv. <color=#00D90AFF>+" + num8 + "</color>";
+                _textSkillLevelValue.text = "Skill Lv. <color=#00D90AFF>+" + skillLevelGain + "</color>";
             }
             else
             {
-                _textSkillLevelValue.text = "Skill Lv. " + GetDefaultStatColur(num8);
+                _textSkillLevelValue.text = "Skill Lv. " + GetDefaultStatColur(skillLevelGain);
             }
         }
     }
 
-    private string GetImprovedStatColour(int attribute)
+    private string GetImprovedStatColour(int gain)
     {
-        return $"<color=#00D90AFF>+{attribute}</color>";
+        return $"<color=#00D90AFF>+{gain}</color>";
     }
 
-    private string GetDefaultStatColur(int attribute)
+    private string GetDefaultStatColur(int gain)
     {
-        return $"<color=#4A4A4AFF>{attribute:+0;-0;+0}</color>";
+        return $"<color=#4A4A4AFF>{gain:+0;-0;+0}</color>";
     }
 
     /// <summary>
