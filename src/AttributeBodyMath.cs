@@ -211,11 +211,11 @@ public static class AttributeBodyMath
         }
 
         float dmgEffectivenessMagnification = 1f;
-        if (compatability == 1)
+        if (compatability == Constants.DamageTypeEffectiveness.Magnified)
         {
             dmgEffectivenessMagnification = 1.3f;
         }
-        if (compatability == 2)
+        if (compatability == Constants.DamageTypeEffectiveness.Weakend)
         {
             dmgEffectivenessMagnification = 0.7f;
         }
@@ -270,10 +270,10 @@ public static class AttributeBodyMath
     public static DamageResultInfo CalculateEnemyAttackDamage(int attackerPower, int attackerElement, int victimDefence, int victimElement) {
         int compatability = GetAttributeCompatability(attackerElement, victimElement);
         float dmgEffectivenessMagnification = 1f;
-        if (compatability == 1) {
+        if (compatability == Constants.DamageTypeEffectiveness.Magnified) {
             dmgEffectivenessMagnification = 1.3f;
         }
-        if (compatability == 2) {
+        if (compatability == Constants.DamageTypeEffectiveness.Weakend) {
             dmgEffectivenessMagnification = 0.7f;
         }
 
@@ -322,11 +322,11 @@ public static class AttributeBodyMath
 
         int compatability = GetAttributeCompatability(attackerElement, victimElement);
         float dmgEffectivenessMagnification = 1f;
-        if (compatability == 1) {
+        if (compatability == Constants.DamageTypeEffectiveness.Magnified) {
             // A resisted P skill keeps 0.8 of its damage, where other attacks keep 0.7.
             dmgEffectivenessMagnification = 1.3f;
         }
-        if (compatability == 2) {
+        if (compatability == Constants.DamageTypeEffectiveness.Weakend) {
             dmgEffectivenessMagnification = 0.8f;
         }
 
@@ -359,34 +359,34 @@ public static class AttributeBodyMath
         int compatability = 0; //0 normal, 1 effective, 2 not effective
         if (attackerElement == 0) {
             if (victimElement == 1) {
-                compatability = 1;
+                compatability = Constants.DamageTypeEffectiveness.Magnified;
             }
             if (victimElement == 2) {
-                compatability = 2;
+                compatability = Constants.DamageTypeEffectiveness.Weakend;
             }
         }
         if (attackerElement == 1) {
             if (victimElement == 3) {
-                compatability = 1;
+                compatability = Constants.DamageTypeEffectiveness.Magnified;
             }
             if (victimElement == 0) {
-                compatability = 2;
+                compatability = Constants.DamageTypeEffectiveness.Weakend;
             }
         }
         if (attackerElement == 3) {
             if (victimElement == 2) {
-                compatability = 1;
+                compatability = Constants.DamageTypeEffectiveness.Magnified;
             }
             if (victimElement == 1) {
-                compatability = 2;
+                compatability = Constants.DamageTypeEffectiveness.Weakend;
             }
         }
         if (attackerElement == 2) {
             if (victimElement == 0) {
-                compatability = 1;
+                compatability = Constants.DamageTypeEffectiveness.Magnified;
             }
             if (victimElement == 3) {
-                compatability = 2;
+                compatability = Constants.DamageTypeEffectiveness.Weakend;
             }
         }
 
@@ -410,7 +410,7 @@ public static class AttributeBodyMath
 
         int characterLevel = AttributeBodyMath.GetLevelFromExperience(characterProgress.ExperienceGained, character.EvolutionLevel, character.MaxLevel);
 
-        atts = AttributeBodyMath.GetAttributes(characterLevel, character.MaxLevel, character.EvolutionLevel, (int)character.CharacterClass, (int)character.CharacterColour, character.HiddenTier);
+        atts = AttributeBodyMath.GetAttributes(characterLevel, character.MaxLevel, character.EvolutionLevel, character.CharacterClass, character.CharacterColour, character.HiddenTier);
 
         //For Gem Level Calculation
         if (characterSaveKey != System.Guid.Empty) {
@@ -440,7 +440,7 @@ public static class AttributeBodyMath
 
         int characterLevel = AttributeBodyMath.GetLevelFromExperience(character.ExperienceGained, character.CharacterModel.EvolutionLevel, character.CharacterModel.MaxLevel);
 
-        atts = AttributeBodyMath.GetAttributes(characterLevel, character.CharacterModel.MaxLevel, character.CharacterModel.EvolutionLevel, (int)character.CharacterModel.CharacterClass, (int)character.CharacterModel.CharacterColour, character.CharacterModel.HiddenTier);
+        atts = AttributeBodyMath.GetAttributes(characterLevel, character.CharacterModel.MaxLevel, character.CharacterModel.EvolutionLevel, character.CharacterModel.CharacterClass, character.CharacterModel.CharacterColour, character.CharacterModel.HiddenTier);
 
         //For Gem Level Calculation
         atts = AddSocketValuesToAttributes(character, atts);
@@ -456,7 +456,7 @@ public static class AttributeBodyMath
         Dictionary<int, int> attributes = new Dictionary<int, int>();
 
         // Without progress, the character is rated at level 1 with no socket values.
-        attributes = AttributeBodyMath.GetAttributes(1, character.MaxLevel, character.EvolutionLevel, (int)character.CharacterClass, (int)character.CharacterColour, character.HiddenTier);
+        attributes = AttributeBodyMath.GetAttributes(1, character.MaxLevel, character.EvolutionLevel, character.CharacterClass, character.CharacterColour, character.HiddenTier);
 
         return attributes;
     }
@@ -591,13 +591,13 @@ public static class AttributeBodyMath
 
         // atts is freshly created, so Add cannot hit duplicate keys. Keys 0 to 6 are the layout
         // that callers and AddSocketValuesToAttributes index into.
-        atts.Add(0, Mathf.RoundToInt(partARaw)); //part A
-        atts.Add(1, Mathf.RoundToInt(partBRaw)); //part B
-        atts.Add(2, Mathf.RoundToInt(partCRaw)); //part C
-        atts.Add(3, 0);//health socket
-        atts.Add(4, 0);//attack socket
-        atts.Add(5, 0);//defence socket
-        atts.Add(6, 1);//skill level
+        atts.Add(Constants.Attributes.Health, Mathf.RoundToInt(partARaw)); //part A
+        atts.Add(Constants.Attributes.Attack, Mathf.RoundToInt(partBRaw)); //part B
+        atts.Add(Constants.Attributes.Defence, Mathf.RoundToInt(partCRaw)); //part C
+        atts.Add(Constants.Attributes.BonusHealth, 0);//health socket
+        atts.Add(Constants.Attributes.BonusAttack, 0);//attack socket
+        atts.Add(Constants.Attributes.BonusDefence, 0);//defence socket
+        atts.Add(Constants.Attributes.SkillLevel, 1);//skill level
         return atts;
     }
 
@@ -614,7 +614,7 @@ public static class AttributeBodyMath
         attributes[Constants.Attributes.BonusDefence] = character.DefenceSocketPower;
         attributes[Constants.Attributes.BonusHealth] = character.HealthSocketPower;
         // Skill level is never reported below 1.
-        attributes[6] = Mathf.Max(character.SkillLevel, 1);
+        attributes[Constants.Attributes.SkillLevel] = Mathf.Max(character.SkillLevel, 1);
 
         return attributes;
     }
