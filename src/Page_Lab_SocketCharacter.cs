@@ -61,7 +61,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
         // adding a sixth material would go out of range.
         for (var i = 0; i < 5; i++)
         {
-            var materialSlot = (Transform) Instantiate(this.MaterialSlotPrefab, Vector3.zero, Quaternion.identity);
+            var materialSlot = Instantiate(this.MaterialSlotPrefab, Vector3.zero, Quaternion.identity);
             materialSlot.transform.SetParent(this.MaterialSlotParentFolder, false);
             materialSlot.GetComponent<ListItem_MaterialSlot>().SetMaterialSlot(i);
             this._materialSlots.Add(materialSlot.GetComponent<ListItem_MaterialSlot>());
@@ -84,15 +84,15 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
         // Collects the save keys of every owned character that is not a socket material.
         // AddCharacterListFilter later adds them to the picker filter, so only socket stones stay
         // selectable.
-        foreach (var charac in Reg.Instance.CharacterProgression)
+        foreach (var characterProgress in Reg.Instance.CharacterProgression)
         {
-            var charModel = allChars.FirstOrDefault(q => q.CharacterID == charac.CharacterID);
+            var charModel = allChars.FirstOrDefault(q => q.CharacterID == characterProgress.CharacterID);
 
             // FirstOrDefault returns null when a progression entry has no matching database
             // character, and this line would then throw.
             if (charModel.CharacterClass != Constants.CharacterClasses.SocketMaterial)
             {
-                _allNonSocketMaterials.Add(charac.CharacterSaveKey);
+                _allNonSocketMaterials.Add(characterProgress.CharacterSaveKey);
             }
         }
     }
@@ -306,9 +306,9 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
         // values.
         _unmodifiedBaseAssignedCharacter = new ModelData_Character(this._baseAssignedCharacter);
 
-        // Every material with colour 3 adds to hiddenTierCount, and that count feeds each stone's
+        // Every material with colour 3 adds to luckMaterialCount, and that count feeds each stone's
         // boost amount.
-        var hiddenTierCount = this._materials.Count(q => q.CharacterModel.CharacterColour == 3);
+        var luckMaterialCount = this._materials.Count(q => q.CharacterModel.CharacterColour == (int) Constants.ItemColour.Trainer);
         this._statBoostResults = new List<FusionSocketMaterial>();
 
         // Each recognised stone adds one socket and its boost to the matching stat. A stone of any
@@ -322,7 +322,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
             {
                 if (material.CharacterModel.CharacterColour == (int) SocketColour.Blue)
                 {
-                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Attack, hiddenTierCount);
+                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Attack, luckMaterialCount);
                     socketType = Constants.Attributes.Attack;
 
                     this._baseAssignedCharacter.NumberOfSocketsUsed++;
@@ -330,7 +330,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
                 }
                 if (material.CharacterModel.CharacterColour == (int) SocketColour.Brown)
                 {
-                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Defence, hiddenTierCount);
+                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Defence, luckMaterialCount);
                     socketType = Constants.Attributes.Defence;
 
                     this._baseAssignedCharacter.NumberOfSocketsUsed++;
@@ -338,7 +338,7 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
                 }
                 if (material.CharacterModel.CharacterColour == (int) SocketColour.Red)
                 {
-                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Health, hiddenTierCount);
+                    boostAmount = CharacterEvolutionMath.GetSocketBoost(Constants.Attributes.Health, luckMaterialCount);
                     socketType = Constants.Attributes.Health;
 
                     this._baseAssignedCharacter.NumberOfSocketsUsed++;
@@ -372,19 +372,19 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
             {
                 charProgress.NumberOfSocketsUsed = this._baseAssignedCharacter.NumberOfSocketsUsed;
 
-                foreach (var upgr in this._statBoostResults)
+                foreach (var statBoost in this._statBoostResults)
                 {
-                    if (upgr.AttributeType == Constants.Attributes.Attack)
+                    if (statBoost.AttributeType == Constants.Attributes.Attack)
                     {
                         charProgress.AttackSocketPower = this._baseAssignedCharacter.AttackSocketPower;
                     }
 
-                    if (upgr.AttributeType == Constants.Attributes.Defence)
+                    if (statBoost.AttributeType == Constants.Attributes.Defence)
                     {
                         charProgress.DefenceSocketPower = this._baseAssignedCharacter.DefenceSocketPower;
                     }
 
-                    if (upgr.AttributeType == Constants.Attributes.Health)
+                    if (statBoost.AttributeType == Constants.Attributes.Health)
                     {
                         charProgress.HealthSocketPower = this._baseAssignedCharacter.HealthSocketPower;
                     }
@@ -437,9 +437,9 @@ public sealed class Page_Lab_SocketCharacter : BaseNavigationPage
         this.ButtonAddMany.interactable = true;
         this.FusionCostText.text = $"Cost: 0";
 
-        foreach (var character in this._materialSlots)
+        foreach (var materialSlot in this._materialSlots)
         {
-            character.SetBlankMaterialSlot();
+            materialSlot.SetBlankMaterialSlot();
         }
 
         this.SetNextStatsDefaultValues();
