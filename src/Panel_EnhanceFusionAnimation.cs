@@ -64,11 +64,11 @@ public class Panel_EnhanceFusionAnimation : MonoBehaviour
     {
         Sequence mySequence = DOTween.Sequence();
 
-        if (fusionType == 0)
+        if (fusionType == Constants.FusionResultTypes.Good)
             FusionResultText.text = "GOOD";
-        else if (fusionType == 1)
+        else if (fusionType == Constants.FusionResultTypes.Great)
             FusionResultText.text = "GREAT" + Environment.NewLine + "<size=50>+150%</size>";
-        else if (fusionType == 2)
+        else if (fusionType == Constants.FusionResultTypes.Super)
             FusionResultText.text = "SUPER!" + Environment.NewLine + "<size=50>+200%</size>";
 
         // The base image starts at scale 3 and alpha 0 from the defaults, so this step shrinks it
