@@ -79,15 +79,15 @@ public class ExperienceProgressBar : MonoBehaviour
 
         fillBarSequence.AppendCallback(() =>
         {
-            var originalLevelExperienceMin = AttributeBodyMath.GetMaxExperienceForLevel(
+            var targetLevelExperienceMin = AttributeBodyMath.GetMaxExperienceForLevel(
                 targetLevel - 1,
                 character.CharacterModel.EvolutionLevel);
-            var originalLevelExperienceMax = AttributeBodyMath.GetMaxExperienceForLevel(
+            var targetLevelExperienceMax = AttributeBodyMath.GetMaxExperienceForLevel(
                 targetLevel,
                 character.CharacterModel.EvolutionLevel);
 
-            _experienceBar.SetValueMin(originalLevelExperienceMin);
-            _experienceBar.SetValueMax(originalLevelExperienceMax);
+            _experienceBar.SetValueMin(targetLevelExperienceMin);
+            _experienceBar.SetValueMax(targetLevelExperienceMax);
 
             // The character's stored experience is written only after all level steps have played.
             character.ExperienceGained = originalExperienceAmount + experienceAdded;
@@ -153,13 +153,13 @@ public class ExperienceProgressBar : MonoBehaviour
 
         fillBarSequence.AppendCallback(() =>
         {
-            var originalLevelExperienceMin = AttributeBodyMath.GetMaxExperienceForPlayerRank(
+            var targetLevelExperienceMin = AttributeBodyMath.GetMaxExperienceForPlayerRank(
                 targetLevel - 1);
-            var originalLevelExperienceMax = AttributeBodyMath.GetMaxExperienceForPlayerRank(
+            var targetLevelExperienceMax = AttributeBodyMath.GetMaxExperienceForPlayerRank(
                 targetLevel);
 
-            _experienceBar.SetValueMin(originalLevelExperienceMin);
-            _experienceBar.SetValueMax(originalLevelExperienceMax);
+            _experienceBar.SetValueMin(targetLevelExperienceMin);
+            _experienceBar.SetValueMax(targetLevelExperienceMax);
 
             fillBarSequence.Append(DOTween.To(() => _experienceBar.valueCurrent,
                 x => _experienceBar.valueCurrent = x, originalExperience + experienceAdded, 1f));
@@ -177,9 +177,9 @@ public class ExperienceProgressBar : MonoBehaviour
     /// </summary>
     public void SetBarFillFromExperience(int currentLevel, int currentExperience, int evoLevel)
     {
-        var oldMinExperience =
+        var minExperience =
             AttributeBodyMath.GetExperiencePointsFromLevel(currentLevel - 1, evoLevel);
-        var oldMaxExperience =
+        var maxExperience =
             AttributeBodyMath.GetExperiencePointsFromLevel(currentLevel, evoLevel);
 
         if (CurrentExperienceText != null)
@@ -188,14 +188,14 @@ public class ExperienceProgressBar : MonoBehaviour
         // At level 10 the bar is shown full regardless of the experience passed in.
         if (currentLevel == 10)
         {
-            _experienceBar.SetValueMin(oldMinExperience);
-            _experienceBar.SetValueMax(oldMaxExperience);
-            _experienceBar.SetValueCurrent(oldMaxExperience);
+            _experienceBar.SetValueMin(minExperience);
+            _experienceBar.SetValueMax(maxExperience);
+            _experienceBar.SetValueCurrent(maxExperience);
         }
         else
         {
-            _experienceBar.SetValueMin(oldMinExperience);
-            _experienceBar.SetValueMax(oldMaxExperience);
+            _experienceBar.SetValueMin(minExperience);
+            _experienceBar.SetValueMax(maxExperience);
             _experienceBar.SetValueCurrent(currentExperience);
         }
     }
