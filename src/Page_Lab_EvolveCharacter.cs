@@ -106,28 +106,28 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
 
         // This is a working copy of the inventory: counts are taken from it and one matched entry
         // is then removed per slot, so a material listed twice in the recipe needs two copies.
-        var mustRemovedMaterialsFromInventory = new List<Reg.CharacterProgress>(Reg.Instance.CharacterProgression);
+        var unclaimedInventory = new List<Reg.CharacterProgress>(Reg.Instance.CharacterProgression);
         // The recipe is listed afresh on every call, also when the same character is set again.
         _materials.Clear();
 
         for (int i = 0; i < _baseAssignedCharacter.CharacterModel.EvolutionMaterials.Count; i++)
         {
-            var thisSlot = allCharacters.FirstOrDefault(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]);
-            // If a recipe ID has no matching character, thisSlot is null and this line throws.
-            var matAmt = Reg.Instance.CharacterProgression.Count(matInInventory => matInInventory.CharacterID == thisSlot.CharacterID);
-            var recipeReqAmt = mustRemovedMaterialsFromInventory.Count(matInInventory => matInInventory.CharacterID == thisSlot.CharacterID);
+            var material = allCharacters.FirstOrDefault(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]);
+            // If a recipe ID has no matching character, material is null and this line throws.
+            var matAmt = Reg.Instance.CharacterProgression.Count(matInInventory => matInInventory.CharacterID == material.CharacterID);
+            var availableAmt = unclaimedInventory.Count(matInInventory => matInInventory.CharacterID == material.CharacterID);
 
-            // matAmt counts the full inventory, while recipeReqAmt counts only what is left after
+            // matAmt counts the full inventory, while availableAmt counts only what is left after
             // earlier slots took their share.
-            _materialSlots[i].SetEvolutionMaterial(thisSlot, matAmt, recipeReqAmt);
+            _materialSlots[i].SetEvolutionMaterial(material, matAmt, availableAmt);
 
-            _materials.Add(new ModelData_Character { CharacterModel = thisSlot });
+            _materials.Add(new ModelData_Character { CharacterModel = material });
 
-            mustRemovedMaterialsFromInventory.Remove(mustRemovedMaterialsFromInventory.FirstOrDefault(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]));
+            unclaimedInventory.Remove(unclaimedInventory.FirstOrDefault(q => q.CharacterID == _baseAssignedCharacter.CharacterModel.EvolutionMaterials[i]));
 
             // A slot counts as fillable when at least one matching entry remains, so one of each
             // listed material is enough.
-            if (recipeReqAmt > 0)
+            if (availableAmt > 0)
             {
                 numberOfCharactersThatMayBeEvolved++;
             }
@@ -203,10 +203,10 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
 
         // Team slots that held the base character are pointed at the new save key, so teams keep
         // the evolved character.
-        foreach (var item in Reg.Instance.CharacterTeams)
+        foreach (var teamSlot in Reg.Instance.CharacterTeams)
         {
-            if (item.CharacterSaveKey == _baseAssignedCharacter.CharacterSaveKey)
-                item.CharacterSaveKey = _nextEvoFormSaveKey;
+            if (teamSlot.CharacterSaveKey == _baseAssignedCharacter.CharacterSaveKey)
+                teamSlot.CharacterSaveKey = _nextEvoFormSaveKey;
         }
 
         Reg.Instance.Save();
@@ -241,9 +241,9 @@ public sealed class Page_Lab_EvolveCharacter : BaseNavigationPage
     {
         _materials.Clear();
         FusionCostText.text = "Cost: " + 0;
-        foreach (var item in _materialSlots)
+        foreach (var materialSlot in _materialSlots)
         {
-            item.SetBlankMaterialSlot();
+            materialSlot.SetBlankMaterialSlot();
         }
     }
 }
