@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The part of the CharacterMenuScene that the lab jobs reach, built as the scene holds it:
+/// The part of the CharacterMenuScene that the lab reaches, built as the scene holds it:
 /// MenuScene_InterfaceManager with the lab home (its three list buttons), the character list, the
 /// enhance, evolve and socket pages, the comparison and detail pages, the saving overlay and the two
 /// fusion panels. Pages the lab doesn't reach are plain pages.
