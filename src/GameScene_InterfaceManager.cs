@@ -328,7 +328,7 @@ public class GameScene_InterfaceManager : MonoBehaviour
         // Counts down from 5. Each loop shows RoundCountdownTimerTexts[time - 1] and then
         // decrements, so five loops show indexes 4, 3, 2, 1, 0. The array needs at least five
         // entries.
-        Reg.Instance.CurrentRoundCountdownTime = 5;
+        Reg.Instance.CurrentRoundCountdownTime = Constants.BalancingNumbers.PlayerRoundDuration;
 
         MasterAudio.PlaySound("voice_countdown");
 
@@ -412,8 +412,7 @@ public class GameScene_InterfaceManager : MonoBehaviour
             var attack = Reg.Instance.AttackQueue[i];
             var character =
                 Reg.Instance.CurrentGameTeamCharacters.FirstOrDefault(q => q.GetCharacterID() == attack.AttackerCharacerID);
-            var attack1 = attack;
-            if (attack.AttackType == 1)
+            if (attack.AttackType == Constants.AttackTypes.SkillGemAttack)
             {
                 // GSkill durations are extended when the queue is read, not when the panel
                 // appears.
@@ -421,14 +420,14 @@ public class GameScene_InterfaceManager : MonoBehaviour
                     new GenericMessage {IntValue = attack.AttackerCharacerID});
             }
 
-            mainSequence.AppendCallback(() => { TryStartPanelAttack(character, attack1); });
+            mainSequence.AppendCallback(() => { TryStartPanelAttack(character, attack); });
             // The first panel waits whatever PlayerAttackPanelDelay holds. Every later one waits
             // 0.7s, because the value is overwritten below. For example, a starting value of 0.3
             // with three attacks gives 0.3 + 0.7 + 0.7 = 1.7s.
             mainSequence.AppendInterval(Reg.Instance.PlayerAttackPanelDelay);
             animationDelay += Reg.Instance.PlayerAttackPanelDelay;
 
-            Reg.Instance.PlayerAttackPanelDelay = 0.7f;
+            Reg.Instance.PlayerAttackPanelDelay = Constants.BalancingNumbers.DefaultPlayerAttackPanelDuration;
         }
 
         mainSequence.Play();
@@ -451,11 +450,11 @@ public class GameScene_InterfaceManager : MonoBehaviour
         var attackPanelSpawn = AttackQueuePositionPoint.GetComponent<RectTransform>();
         // Elemental match applies only to normal attacks whose gem colour equals the attacker's
         // element.
-        var isElementalMatch = attack.AttackType == 0 && attack.GemColour == currentPlayerAttacker.GetElementalType();
+        var isElementalMatch = attack.AttackType == Constants.AttackTypes.RegularAttack && attack.GemColour == currentPlayerAttacker.GetElementalType();
         attackPanelRect.GetComponent<AttackQueueItem>()
             .SetAttackType(attack.AttackType, isElementalMatch, attack.SkillBallSize);
 
-        if (attack.AttackType == 2) // Healing
+        if (attack.AttackType == Constants.AttackTypes.HealGem) // Healing
         {
             attackPanelRect.GetComponent<AttackQueueItem>().SetHealIcon();
             attackPanelRect.GetComponent<AttackQueueItem>().SetAttackColor(Constants.ElementColours.Heart);
@@ -519,7 +518,7 @@ public class GameScene_InterfaceManager : MonoBehaviour
             attackPanelRect.DOAnchorPosX(850f, 0.3f).SetEase(Ease.Linear).From()
         );
 
-        if (attack.AttackType == 2) // Healing
+        if (attack.AttackType == Constants.AttackTypes.HealGem) // Healing
         {
             // Healing is broadcast immediately, not when the panel arrives, and its amount depends
             // only on the number of gems cleared.
@@ -528,7 +527,7 @@ public class GameScene_InterfaceManager : MonoBehaviour
             Messenger.Broadcast(Constants.Messages.Player_HealthChanged.ToString(),
                 new GenericMessage {IntValue = Mathf.RoundToInt(healAmount), BoolValue = true});
         }
-        else if (attack.AttackType == 0) // Normal attack
+        else if (attack.AttackType == Constants.AttackTypes.RegularAttack) // Normal attack
         {
             panelIntroSequence.AppendCallback(() =>
             {
@@ -607,13 +606,13 @@ public class GameScene_InterfaceManager : MonoBehaviour
                 q.GetCharacterID() == attackQueueInfo.AttackerCharacerID);
 
         // Uses the same elemental-match rule as the full attack panel.
-        var isElementalMatch = attackQueueInfo.AttackType == 0 &&
+        var isElementalMatch = attackQueueInfo.AttackType == Constants.AttackTypes.RegularAttack &&
                                attackQueueInfo.GemColour == character.GetElementalType();
 
         attackPanelRect.GetComponent<AttackQueueItem_Compact>()
             .SetAttackType(attackQueueInfo.AttackType, isElementalMatch);
 
-        if (attackQueueInfo.AttackType == 2) // Healing
+        if (attackQueueInfo.AttackType == Constants.AttackTypes.HealGem) // Healing
         {
             attackPanelRect.GetComponent<AttackQueueItem_Compact>().SetAttackColor(Constants.ElementColours.Heart);
         }
@@ -800,11 +799,10 @@ public class GameScene_InterfaceManager : MonoBehaviour
             // and each counter resets right after its attack.
             if (enemy.GetCurrentTurnsToAttack() == 0)
             {
-                var enemy1 = enemy;
                 enemyAttacksSequence.AppendCallback(() =>
                 {
-                    EnemyAttackedPlayer(enemy1);
-                    enemy1.ResetCurrentTurnsToMax();
+                    EnemyAttackedPlayer(enemy);
+                    enemy.ResetCurrentTurnsToMax();
                 });
                 enemyAttacksSequence.AppendInterval(1f);
             }
@@ -970,10 +968,10 @@ public class GameScene_InterfaceManager : MonoBehaviour
 
             // Turns left for the speed-clear reward. For example, a maximum of 10 with 3 used
             // shows 3; reaching zero or below shows the failed text.
-            var status = Reg.Instance.CurrentQuest.MaxNumberOfTurnsForReward - Reg.Instance.NumberOfPlayerTurnsUsed;
-            if (status > 0)
+            var turnsLeft = Reg.Instance.CurrentQuest.MaxNumberOfTurnsForReward - Reg.Instance.NumberOfPlayerTurnsUsed;
+            if (turnsLeft > 0)
             {
-                Text_NumberOfTurnsUsed.text = string.Format("<size=24>Speed Clear:</size> <b>{0}</b>", status);
+                Text_NumberOfTurnsUsed.text = string.Format("<size=24>Speed Clear:</size> <b>{0}</b>", turnsLeft);
             }
             else
             {
@@ -1145,21 +1143,21 @@ public class GameScene_InterfaceManager : MonoBehaviour
 
             // The skill class is created by type name, with a null assembly name, and unwrapped to
             // a BaseAbilityScript.
-            var hearableEffect =
+            var pSkill =
                 (BaseAbilityScript) Activator.CreateInstance(null, teamMemberData.CharacterModel.PSkill)
                     .Unwrap();
-            if (hearableEffect != null)
+            if (pSkill != null)
             {
-                entity.SetPSkill(hearableEffect);
+                entity.SetPSkill(pSkill);
             }
 
-            var clearEffect =
+            var gSkill =
                 (BaseAbilityScript) Activator.CreateInstance(null, teamMemberData.CharacterModel.GSkill)
                     .Unwrap();
 
-            if (clearEffect != null)
+            if (gSkill != null)
             {
-                entity.SetGSkill(clearEffect);
+                entity.SetGSkill(gSkill);
             }
 
             // Each skill gets its parent entity before OnEnable runs.
