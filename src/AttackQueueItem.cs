@@ -41,25 +41,25 @@ public class AttackQueueItem : MonoBehaviour
     /// </summary>
     public void SetAttackType(int attackType, bool colourBonus, int skillBallSize = 0)
     {
-        if (attackType == 0 && colourBonus == false)
+        if (attackType == Constants.AttackTypes.RegularAttack && colourBonus == false)
         {
             AttackTypeText.text = "<size=40>DAMAGE</size>";
             AttackBonusTypeText.text = "Normal Attack";
         }
 
-        if (attackType == 0 && colourBonus)
+        if (attackType == Constants.AttackTypes.RegularAttack && colourBonus)
         {
             AttackTypeText.text = "<size=40>DAMAGE</size>";
             AttackBonusTypeText.text = "Color Bonus!";
         }
 
-        if (attackType == 2)
+        if (attackType == Constants.AttackTypes.HealGem)
         {
             AttackTypeText.text = "<size=40>HEAL</size>";
             AttackBonusTypeText.text = string.Empty;
         }
 
-        if (attackType == 1)
+        if (attackType == Constants.AttackTypes.SkillGemAttack)
         {
             AttackTypeText.text = "<size=40>G-SKILL</size>";
 
@@ -79,7 +79,7 @@ public class AttackQueueItem : MonoBehaviour
         CharacterSpriteIcon.gameObject.SetActive(false);
         HealSpriteIcon.gameObject.SetActive(true);
 
-        SpriteIcon.SetSprite("BallTilemap_" + 4);
+        SpriteIcon.SetSprite("BallTilemap_" + Constants.ElementColours.Heart);
     }
 
     public void SetSpriteIcon(int spriteIndex)

@@ -31,51 +31,51 @@ public class AttackQueueItem_Compact : MonoBehaviour
 
     public void SetAttackType(int attackType, bool colourBonus)
     {
-        if (attackType == 0 && colourBonus == false) AttackTypeText.text = "Attack";
+        if (attackType == Constants.AttackTypes.RegularAttack && colourBonus == false) AttackTypeText.text = "Attack";
 
-        if (attackType == 0 && colourBonus) AttackTypeText.text = "Color Bonus!";
+        if (attackType == Constants.AttackTypes.RegularAttack && colourBonus) AttackTypeText.text = "Color Bonus!";
 
         // A heal entry sets its own colour and material at TextMaterials index 4, and
         // SetAttackColor afterwards would replace them.
-        if (attackType == 2)
+        if (attackType == Constants.AttackTypes.HealGem)
         {
             AttackTypeText.text = "Heal";
             Background.color = UnityHelper.ConvertHexToColor("FFAEAE");
             AttackTypeText.fontSharedMaterial = TextMaterials[4];
         }
 
-        if (attackType == 1) AttackTypeText.text = "G-Skill";
+        if (attackType == Constants.AttackTypes.SkillGemAttack) AttackTypeText.text = "G-Skill";
     }
 
     public void SetAttackColor(int colorType)
     {
         // Colour types 0 to 4 each pair a background tint with TextMaterials at the same index;
         // other values change nothing.
-        if (colorType == 0)
+        if (colorType == Constants.ElementColours.Red)
         {
             Background.color = UnityHelper.ConvertHexToColor("E43232");
             AttackTypeText.fontSharedMaterial = TextMaterials[0];
         }
 
-        if (colorType == 1)
+        if (colorType == Constants.ElementColours.Green)
         {
             Background.color = UnityHelper.ConvertHexToColor("00D775");
             AttackTypeText.fontSharedMaterial = TextMaterials[1];
         }
 
-        if (colorType == 2)
+        if (colorType == Constants.ElementColours.Blue)
         {
             Background.color = UnityHelper.ConvertHexToColor("0075D7");
             AttackTypeText.fontSharedMaterial = TextMaterials[2];
         }
 
-        if (colorType == 3)
+        if (colorType == Constants.ElementColours.Yellow)
         {
             Background.color = UnityHelper.ConvertHexToColor("FBF640");
             AttackTypeText.fontSharedMaterial = TextMaterials[3];
         }
 
-        if (colorType == 4)
+        if (colorType == Constants.ElementColours.Heart)
         {
             Background.color = UnityHelper.ConvertHexToColor("FFBFBF");
             AttackTypeText.fontSharedMaterial = TextMaterials[4];
