@@ -76,7 +76,7 @@ public class Entity_Enemy : MonoBehaviour
 
         // FirstOrDefault gives a value of 0 when the key is missing, so the enemy would get 0 max
         // health.
-        _trackHealth.MaxHealth = _attributes.FirstOrDefault(q => q.Key == 0).Value;
+        _trackHealth.MaxHealth = _attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value;
         _trackHealth.HealToFullHealth();
 
         _currentTurnsToAttack = turnsToAttack;
@@ -205,20 +205,17 @@ public class Entity_Enemy : MonoBehaviour
     public int GetAttackAttribute()
     {
         // Gives 0 when the attribute is missing.
-        var kvp = _attributes.FirstOrDefault(q => q.Key == 1);
-        return kvp.Value;
+        return _attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Attack).Value;
     }
 
     public int GetHealthAttribute()
     {
-        var kvp = _attributes.FirstOrDefault(q => q.Key == 0);
-        return kvp.Value;
+        return _attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Health).Value;
     }
 
     public int GetDefenceAttribute()
     {
-        var kvp = _attributes.FirstOrDefault(q => q.Key == 2);
-        return kvp.Value;
+        return _attributes.FirstOrDefault(q => q.Key == Constants.Attributes.Defence).Value;
     }
 
     public bool IsAlive()

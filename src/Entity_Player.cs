@@ -65,16 +65,16 @@ public class Entity_Player : MonoBehaviour {
         UpdateAttributeTextValues();
 
         // Colours 0 to 3 each get a background tint; any other value leaves the prefab colour.
-        if (character.CharacterModel.CharacterColour == 0) {
+        if (character.CharacterModel.CharacterColour == Constants.ElementColours.Red) {
             TurnBackground.color = Color.red;
         }
-        if (character.CharacterModel.CharacterColour == 1) {
+        if (character.CharacterModel.CharacterColour == Constants.ElementColours.Green) {
             TurnBackground.color = UnityHelper.ConvertHexToColor("51d995");
         }
-        if (character.CharacterModel.CharacterColour == 2) {
+        if (character.CharacterModel.CharacterColour == Constants.ElementColours.Blue) {
             TurnBackground.color = UnityHelper.ConvertHexToColor("0495ff");
         }
-        if (character.CharacterModel.CharacterColour == 3) {
+        if (character.CharacterModel.CharacterColour == Constants.ElementColours.Yellow) {
             TurnBackground.color = UnityHelper.ConvertHexToColor("CCB418");
         }
     }
@@ -142,18 +142,15 @@ public class Entity_Player : MonoBehaviour {
     /// key gives the default pair, so the value reads as 0.
     /// </summary>
     public int GetAttackAttribute() {
-        KeyValuePair<int, int> kvp = _attributes.Where(q => q.Key == 1).FirstOrDefault();
-        return kvp.Value;
+        return _attributes.Where(q => q.Key == Constants.Attributes.Attack).FirstOrDefault().Value;
     }
 
     public int GetHealthAttribute() {
-        KeyValuePair<int, int> kvp = _attributes.Where(q => q.Key == 0).FirstOrDefault();
-        return kvp.Value;
+        return _attributes.Where(q => q.Key == Constants.Attributes.Health).FirstOrDefault().Value;
     }
 
     public int GetDefenceAttribute() {
-        KeyValuePair<int, int> kvp = _attributes.Where(q => q.Key == 2).FirstOrDefault();
-        return kvp.Value;
+        return _attributes.Where(q => q.Key == Constants.Attributes.Defence).FirstOrDefault().Value;
     }
 
     /// <summary>
@@ -161,21 +158,18 @@ public class Entity_Player : MonoBehaviour {
     /// stored plus bonuses 5 and 3 gives 18.
     /// </summary>
     public int GetBonusAttackAttribute() {
-        int baseAttackFromAttributes = _attributes.Where(q => q.Key == 4).FirstOrDefault().Value;
-        int bonusAttackFromSkills = _attributeBonuses.Where(q => q.AttributeID == 4).Sum(q => q.FlatBonusValue);
-        int totalAttack = baseAttackFromAttributes + bonusAttackFromSkills;
-        return totalAttack;
+        int baseAttackFromAttributes = _attributes.Where(q => q.Key == Constants.Attributes.BonusAttack).FirstOrDefault().Value;
+        int bonusAttackFromSkills = _attributeBonuses.Where(q => q.AttributeID == Constants.Attributes.BonusAttack).Sum(q => q.FlatBonusValue);
+        return baseAttackFromAttributes + bonusAttackFromSkills;
     }
 
     /// <summary>
-    /// Same sum as bonus attack but for key 5; the local names say attack though the value is
-    /// defence.
+    /// Same sum as bonus attack but for key 5, bonus defence.
     /// </summary>
     public int GetBonusDefenceAttribute() {
-        int baseAttackFromAttributes = _attributes.Where(q => q.Key == 5).FirstOrDefault().Value;
-        int bonusAttackFromSkills = _attributeBonuses.Where(q => q.AttributeID == 5).Sum(q => q.FlatBonusValue);
-        int totalAttack = baseAttackFromAttributes + bonusAttackFromSkills;
-        return totalAttack;
+        int baseDefenceFromAttributes = _attributes.Where(q => q.Key == Constants.Attributes.BonusDefence).FirstOrDefault().Value;
+        int bonusDefenceFromSkills = _attributeBonuses.Where(q => q.AttributeID == Constants.Attributes.BonusDefence).Sum(q => q.FlatBonusValue);
+        return baseDefenceFromAttributes + bonusDefenceFromSkills;
     }
 
     public void OnClick_TryActivateSkill() {
