@@ -111,9 +111,9 @@ public class BaseAbilityScript
 		_abilityName = name;
 	}
 
-	protected void SetAbilityDescription(string name)
+	protected void SetAbilityDescription(string description)
 	{
-		_abilityDescription = name;
+		_abilityDescription = description;
 	}
 
 	protected void SetAbilityType(int type)
@@ -159,7 +159,7 @@ public class BaseAbilityScript
 
 		// Only type 0 (g-skill) abilities add their cutscene time, and only when it is positive.
 		// The default of 0 adds nothing, and the G-skill constructors never set a duration.
-		if (_abilityType == 0) {
+		if (_abilityType == Constants.SkillTypes.GemSkill) {
 			if (_cutsceneDuration > 0)
 				Reg.Instance.PlayerAttackPanelDelay += _cutsceneDuration;
 		}
@@ -223,7 +223,7 @@ public class GSkill_1 : BaseAbilityScript
 		SetAbilityName ("Tiny Flame");
 		SetAbilityDescription ("Small Red damage to one enemy");
 		// Type 0 lets AddGSkillCutSceneDuration add this skill's delay. Type 1 never does.
-		SetAbilityType (0); //g-skill
+		SetAbilityType (Constants.SkillTypes.GemSkill); //g-skill
 		SetGSkillMagnificationValues (1.1f, 1.15f, 1.2f, 1.25f);
 	}
 
@@ -255,7 +255,7 @@ public class GSkill_2 : BaseAbilityScript
 
 		SetAbilityName ("Tiny Leaf");
 		SetAbilityDescription ("Small Green damage to one enemy");
-		SetAbilityType (0); //g-skill
+		SetAbilityType (Constants.SkillTypes.GemSkill); //g-skill
 		SetGSkillMagnificationValues (1.1f, 1.15f, 1.2f, 1.25f);
 	}
 
@@ -285,7 +285,7 @@ public class GSkill_3 : BaseAbilityScript
 
 		SetAbilityName ("Tiny Splash");
 		SetAbilityDescription ("Small Blue damage to one enemy");
-		SetAbilityType (0); //g-skill
+		SetAbilityType (Constants.SkillTypes.GemSkill); //g-skill
 		SetGSkillMagnificationValues (1.1f, 1.15f, 1.2f, 1.25f);
 	}
 
@@ -315,7 +315,7 @@ public class GSkill_4 : BaseAbilityScript
 
 		SetAbilityName ("Tiny Zap");
 		SetAbilityDescription ("Small Yellow damage to one enemy");
-		SetAbilityType (0); //g-skill
+		SetAbilityType (Constants.SkillTypes.GemSkill); //g-skill
 		SetGSkillMagnificationValues (1.1f, 1.15f, 1.2f, 1.25f);
 	}
 
@@ -341,7 +341,7 @@ public class EvolutionMaterialSkill : BaseAbilityScript
 	{
 		SetAbilityName ("Evolution Material");
 		SetAbilityDescription ("Use as material for evolution fusion");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		// Material skills override no handler. A matching p-skill message only sets the panel
 		// delay to 0 and marks them activated.
 		SetTurnsToActivate (0);
@@ -354,7 +354,7 @@ public class ExperienceMaterialSkill : BaseAbilityScript
 	{
 		SetAbilityName ("Experience Material");
 		SetAbilityDescription ("Get a LOT of EXP when enhancing a character using this material");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (0);
 	}
 }
@@ -365,7 +365,7 @@ public class luckMaterialSkill : BaseAbilityScript
 	{
 		SetAbilityName ("Socket Material");
 		SetAbilityDescription ("Increases socket LUCK when combined with other socket materials");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (0);
 	}
 }
@@ -383,7 +383,7 @@ public class PSkill_1 : BaseAbilityScript
 
 		SetAbilityName ("Tiny Explosion");
 		SetAbilityDescription ("Small damage to all enemies");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (8);
 		SetSkillCutsceneDuration (2f);
 	}
@@ -400,9 +400,9 @@ public class PSkill_1 : BaseAbilityScript
 
 		// ToList runs the IsAlive filter once, before any damage is broadcast. A lazy Where would
 		// re-check aliveness in the middle of the loop.
-		var playerEnemies = Reg.Instance.CurrentRoomEnemies.Where (q => q.IsAlive ()).ToList();
+		var livingEnemies = Reg.Instance.CurrentRoomEnemies.Where (q => q.IsAlive ()).ToList();
 
-		foreach (var enemy in playerEnemies) {
+		foreach (var enemy in livingEnemies) {
 			var hitEffect = ObjectPooler.Instance.GetPooledObject (effectObjectPool);
 			hitEffect.transform.position = enemy.transform.position;
 			hitEffect.gameObject.SetActive (true);
@@ -439,7 +439,7 @@ public class PSkill_2 : BaseAbilityScript
 
 		SetAbilityName ("First Aid");
 		SetAbilityDescription ("Recover 150 HP");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (10);
 		SetSkillCutsceneDuration (2f);
 	}
@@ -475,7 +475,7 @@ public class PSkill_3 : BaseAbilityScript
 
 		SetAbilityName ("Intelligence");
 		SetAbilityDescription ("Increase attack power of team by 50 until end of battle");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (8);
 		SetSkillCutsceneDuration (2f);
 	}
@@ -518,7 +518,7 @@ public class PSkill_4 : BaseAbilityScript
 
 		SetAbilityName ("Lightning Spark");
 		SetAbilityDescription ("Small damage to a single enemy");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (6);
 		SetSkillCutsceneDuration (2f);
 	}
@@ -535,22 +535,22 @@ public class PSkill_4 : BaseAbilityScript
 		DarkTonic.MasterAudio.MasterAudio.PlaySound ("PSkill_4_OnCast");
 
 		// Picks one enemy at random from those alive when the skill starts.
-		var playerEnemies = UnityHelper.GetRandomItemFromList (Reg.Instance.CurrentRoomEnemies.Where (q => q.IsAlive ()).ToList());
+		var targetEnemy = UnityHelper.GetRandomItemFromList (Reg.Instance.CurrentRoomEnemies.Where (q => q.IsAlive ()).ToList());
 
 		var hitEffect = ObjectPooler.Instance.GetPooledObject (effectObjectPool);
 		// Places the effect 2 units below the target. The two-argument Vector3 constructor sets z
 		// to 0.
-		hitEffect.transform.position = new Vector3 (playerEnemies.transform.position.x, playerEnemies.transform.position.y - 2.0f);
+		hitEffect.transform.position = new Vector3 (targetEnemy.transform.position.x, targetEnemy.transform.position.y - 2.0f);
 		hitEffect.gameObject.SetActive (true);
 
-		var damage = AttributeBodyMath.CalculatePSkillDamage (800, _parentEntity.GetElementalType (), playerEnemies.GetDefenceAttribute (),
-			playerEnemies.GetElementType ());
+		var damage = AttributeBodyMath.CalculatePSkillDamage (800, _parentEntity.GetElementalType (), targetEnemy.GetDefenceAttribute (),
+			targetEnemy.GetElementType ());
 
 		Messenger.Broadcast<EntityDamageMessage> (Constants.Messages.Battle_ApplyDamageOnEnemy_Started.ToString (), new EntityDamageMessage () {
-			TargetPosition = playerEnemies.GetPosition(),
+			TargetPosition = targetEnemy.GetPosition(),
 			DamageApplied = damage.Damage,
 			DamageAttribute = damage.DamageTypeEffectiveness,
-			Enemy = playerEnemies,
+			Enemy = targetEnemy,
 			Player = _parentEntity
 		});
 	}
@@ -562,7 +562,7 @@ public class SkillMaterialSkill : BaseAbilityScript
 	{
 		SetAbilityName ("Skill Material");
 		SetAbilityDescription ("Increase P-Skill by 1 point by using material as enhancement fusion");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (0);
 	}
 }
@@ -573,7 +573,7 @@ public class SocketMaterialSkill : BaseAbilityScript
 	{
 		SetAbilityName ("Socket Material");
 		SetAbilityDescription ("Increase characters socket stats when used in Socket Fusions");
-		SetAbilityType (1); //p-skill
+		SetAbilityType (Constants.SkillTypes.PanelSkill); //p-skill
 		SetTurnsToActivate (0);
 	}
 }
