@@ -53,7 +53,7 @@ public class BallSpawner : MonoBehaviour {
             return;
 
         // At most six balls per group, and none when the board is already full.
-        var howManyBallsToSpawn = Mathf.Clamp(Reg.Instance.MinNumberOfBallsOnScreen - Reg.Instance.NumberOfBalls, 0, 6);
+        var howManyBallsToSpawn = Mathf.Clamp(Reg.Instance.MinNumberOfBallsOnScreen - Reg.Instance.NumberOfBalls, 0, Constants.BalancingNumbers.MaxNumberOfBallToSpawnAtOnce);
 
         if (howManyBallsToSpawn == 0)
             return;
@@ -68,7 +68,7 @@ public class BallSpawner : MonoBehaviour {
 
             float newY = Random.Range(0, (i * .4f));
 
-            var headObj = CreateBallGameObject(new Vector3(transform.position.x + newX, transform.position.y + newY, transform.position.z), ballNumbersToSpawn[i], ballNumbersToSpawn[i]);
+            CreateBallGameObject(new Vector3(transform.position.x + newX, transform.position.y + newY, transform.position.z), ballNumbersToSpawn[i], ballNumbersToSpawn[i]);
 
             Reg.Instance.NumberOfBalls++;
         }
@@ -93,41 +93,41 @@ public class BallSpawner : MonoBehaviour {
 
         for (int i = 0; i < numberOfBallsToCreate; i++)
         {
-            // Normal types are 0 to 3; type 4 is the skill ball.
+            // Normal types are 0 to 3; type 4 is the heart ball.
             var newBallType = UnityHelper.RandomRollInclusive(0, 3);
 
             if (Reg.Instance.MaxPlayerHealth > 0)
             {
                 var healthPercentage = UnityHelper.GetPercentageOfTwoNumbers(Reg.Instance.CurrentPlayerHealth, Reg.Instance.MaxPlayerHealth);
-                // Skill chance starts at 5% and rises as health falls: 25% at 10% health or below,
+                // Heart chance starts at 5% and rises as health falls: 25% at 10% health or below,
                 // 20% to 30%, 15% to 40%, 10% to 50%.
-                var skillChance = 5f;
+                var heartChance = 5f;
 
                 if (healthPercentage <= 10f)
-                    skillChance += 20f;
+                    heartChance += 20f;
                 else if (healthPercentage > 10f && 
                     healthPercentage <= 30f)
-                    skillChance += 15f;
+                    heartChance += 15f;
                 else if (healthPercentage > 30f &&
                     healthPercentage <= 40f)
-                    skillChance += 10f;
+                    heartChance += 10f;
                     
 
                 if (healthPercentage > 40f &&
                   healthPercentage <= 50f)
-                    skillChance += 5f;
+                    heartChance += 5f;
 
-                if (UnityHelper.RollRandomChance((int)Mathf.RoundToInt(skillChance)))
-                    newBallType = 4;
+                if (UnityHelper.RollRandomChance(Mathf.RoundToInt(heartChance)))
+                    newBallType = Constants.ElementColours.Heart;
             }
 
             if (ballTypes.Count > 0)
             {
                 var lastBallType = ballTypes.Last();
 
-                // One in four balls copies the previous type to make runs, but never after a skill
+                // One in four balls copies the previous type to make runs, but never after a heart
                 // ball.
-                if (UnityHelper.RollRandomChance(25) && lastBallType != 4)
+                if (UnityHelper.RollRandomChance(Constants.BalancingNumbers.ChanceOfGeneratingSameBallType) && lastBallType != Constants.ElementColours.Heart)
                     newBallType = lastBallType;
             }
 
