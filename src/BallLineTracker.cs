@@ -90,18 +90,18 @@ public class BallLineTracker : MonoBehaviour
 
             _mouseDown = true;
 
-            var playingObject = UnityHelper.FindEntityRayCastNonAlloc(MainCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 100, "Default", "GameBall"); 
+            var hitObject = UnityHelper.FindEntityRayCastNonAlloc(MainCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 100, "Default", "GameBall"); 
         
-            if (playingObject != null && playingObject.CompareTag("GameBall"))
+            if (hitObject != null && hitObject.CompareTag("GameBall"))
             {
-                var gameBall = playingObject.GetComponent<GameBall>();
+                var gameBall = hitObject.GetComponent<GameBall>();
                 if (gameBall.IsInteractable())
                 {
                     gameBall.OnInputClick(1);
 
                     // Recording the first ball stops the drag branch below from treating it as a
                     // backtrack on the same frame.
-                    _currentHoveringGameInstanceID = playingObject.GetInstanceID();
+                    _currentHoveringGameInstanceID = hitObject.GetInstanceID();
 
                     UpdateBallCountText();
                     // Locks the chain to the first ball's type; -1 means no type is locked yet.
@@ -112,14 +112,14 @@ public class BallLineTracker : MonoBehaviour
 
         if (_mouseDown && Reg.Instance.CurrentBallsInLine.Count > 0)
         {
-            var playingObject = UnityHelper.FindEntityRayCastNonAlloc(MainCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 50, "Default", "GameBall");
+            var hitObject = UnityHelper.FindEntityRayCastNonAlloc(MainCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 50, "Default", "GameBall");
             
             Debug.DrawRay(MainCamera.ScreenToWorldPoint(Input.mousePosition), Vector3.zero * 100, Color.red);
 
-            if (playingObject != null && playingObject.CompareTag("GameBall"))
+            if (hitObject != null && hitObject.CompareTag("GameBall"))
             {
                 GameBall lastBallInLine = Reg.Instance.CurrentBallsInLine.Last();
-                GameBall newHitBall = playingObject.GetComponent<GameBall>();
+                GameBall newHitBall = hitObject.GetComponent<GameBall>();
                 
                 // Entering a different ball may mean the pointer slid back onto an earlier ball,
                 // which trims the chain to that point.
@@ -228,14 +228,11 @@ public class BallLineTracker : MonoBehaviour
             var ballDestructionDelay = 0.2f - Reg.Instance.CurrentBallsInLine.Count / 60f;
             ballDestructionDelay = Mathf.Clamp(ballDestructionDelay, .05f, .2f);
 
-            int i = 0;
-
             foreach (var ball in Reg.Instance.CurrentBallsInLine)
             {
                 // Copied into a local so each callback captures its own ball rather than the loop
                 // variable.
                 var gameBall = ball;
-                i++;
 
                 gameBall.SetInteractable(false);
 
@@ -253,7 +250,7 @@ public class BallLineTracker : MonoBehaviour
 
 			// Chains of six or more leave a magic ball at the release position once every ball has
 			// been killed.
-			if (ballLineSize >= 6)
+			if (ballLineSize >= Constants.BalancingNumbers.MinNumberOfBallsToCreateMagic)
 			{
 				destroyBallsSequence.AppendCallback(() =>
 				{

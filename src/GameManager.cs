@@ -41,8 +41,8 @@ public class GameManager : MonoBehaviour {
         // The pools must exist before any code asks ObjectPooler for these keys.
         SetupObjectPools();
 
-        Reg.Instance.MinNumberOfBallsOnScreen = 36;
-        Reg.Instance.PlayerAttackPanelDelay = 0.7f;
+        Reg.Instance.MinNumberOfBallsOnScreen = Constants.BalancingNumbers.DefaultMinNumberOfBallsOnScreen;
+        Reg.Instance.PlayerAttackPanelDelay = Constants.BalancingNumbers.DefaultPlayerAttackPanelDuration;
 
         //REGISTER MESSAGE INTERESTS
         Messenger.AddListener<BallLineDestroyedMessage>(Constants.Messages.Balls_Line_Destroyed_Started.ToString(), Balls_Line_Destroyed_Started);
