@@ -27,14 +27,14 @@ public class Animation_BattleFloorIntro : MonoBehaviour
     {
       CurrentColorSprites[i].gameObject.SetActive(false);
     }
-    var dexi = 0;
+    var slotIndex = 0;
     foreach(var enemy in Reg.Instance.CurrentRoomEnemies)
     {
       // One slot per enemy, so CurrentColorSprites needs at least as many entries as the room has
       // enemies.
-      CurrentColorSprites[dexi].gameObject.SetActive(true);
-                CurrentColorSprites[dexi].SetSprite("ElementalTilemap_" + enemy.GetElementType());
-                dexi++;
+      CurrentColorSprites[slotIndex].gameObject.SetActive(true);
+                CurrentColorSprites[slotIndex].SetSprite("ElementalTilemap_" + enemy.GetElementType());
+                slotIndex++;
     }
 		MasterAudio.PlaySound("ui_battleFloor_FloorIntro");
                

@@ -89,10 +89,10 @@ public class AttackAnimationsHelper {
         GameObject textDamageStrength = ObjectPooler.Instance.GetPooledObject("Text_Damage_Strength");
         // With 0 the popup is never activated, yet the sequence still runs and deactivates it at
         // the end.
-        if (damageAttribute == 1) {
+        if (damageAttribute == Constants.DamageTypeEffectiveness.Magnified) {
             textDamageStrength.GetComponent<TextMeshPro>().text = "Effective!";
             textDamageStrength.gameObject.SetActive(true);
-        } else if (damageAttribute == 2) {
+        } else if (damageAttribute == Constants.DamageTypeEffectiveness.Weakend) {
             textDamageStrength.GetComponent<TextMeshPro>().text = "Guard";
         }
         textDamageStrength.transform.position = position;
@@ -100,16 +100,16 @@ public class AttackAnimationsHelper {
         Sequence sequence = DOTween.Sequence();
         // From() makes the popup grow from zero to its current scale.
         sequence.Append(textDamageStrength.transform.DOScale(Vector3.zero, 0.2f).From());
-        if (damageAttribute == 2) {
+        if (damageAttribute == Constants.DamageTypeEffectiveness.Weakend) {
             var guardIcon = textDamageStrength.transform.FindChild("icon_guard");
             // Only x and y are set, so the guard icon's z scale becomes 0.
             guardIcon.localScale = new Vector3(scale, scale);
-            SpriteRenderer sr = guardIcon.GetComponent<SpriteRenderer>();
+            SpriteRenderer guardIconRenderer = guardIcon.GetComponent<SpriteRenderer>();
             textDamageStrength.gameObject.SetActive(true);
             guardIcon.gameObject.SetActive(true);
-            sequence.Append(sr.DOFade(1f, 0.1f));
+            sequence.Append(guardIconRenderer.DOFade(1f, 0.1f));
             sequence.AppendInterval(0.4f);
-            sequence.Append(sr.DOFade(0f, 0.1f));
+            sequence.Append(guardIconRenderer.DOFade(0f, 0.1f));
             sequence.AppendCallback(() => {
                 guardIcon.gameObject.SetActive(false);
             });

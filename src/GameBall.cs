@@ -216,24 +216,24 @@ public class GameBall : MonoBehaviour {
     /// pool. forceExtraTime is not read.
     /// </summary>
     public void SetBallKilled(bool forceExtraTime = false, bool playSoundEffect = true) {
-        var ps = ObjectPooler.Instance.GetPooledObject("Effect_Ball_Destroyed");
-        ps.transform.position = this.transform.position;
+        var destroyedEffect = ObjectPooler.Instance.GetPooledObject("Effect_Ball_Destroyed");
+        destroyedEffect.transform.position = this.transform.position;
 
-        var psMain = ps.transform.FindChild("Fragments").GetComponent<ParticleSystem>();
-        if (_ballColour == 0) {
-            psMain.startColor = Color.red;
+        var fragments = destroyedEffect.transform.FindChild("Fragments").GetComponent<ParticleSystem>();
+        if (_ballColour == Constants.ElementColours.Red) {
+            fragments.startColor = Color.red;
         }
-        else if (_ballColour == 1) {
-            psMain.startColor = Color.green;
+        else if (_ballColour == Constants.ElementColours.Green) {
+            fragments.startColor = Color.green;
         }
-        else if (_ballColour == 2) {
-            psMain.startColor = UnityHelper.ConvertHexToColor("0061FFFF");
+        else if (_ballColour == Constants.ElementColours.Blue) {
+            fragments.startColor = UnityHelper.ConvertHexToColor("0061FFFF");
         }
-        else if (_ballColour == 3) {
-            psMain.startColor = Color.yellow;
+        else if (_ballColour == Constants.ElementColours.Yellow) {
+            fragments.startColor = Color.yellow;
         }
 
-        ps.gameObject.SetActive(true);
+        destroyedEffect.gameObject.SetActive(true);
 
         if (playSoundEffect) {
             MasterAudio.PlaySound("ball_destroyed");
