@@ -61,10 +61,10 @@ public class ObjectPooler : MonoBehaviour
 
     for (int i = 0; i < poolAmount; i++)
     {
-      var obj = GameObject.Instantiate(baseGameObject) as GameObject;
-      obj.transform.SetParent(parentObject.transform);
-      obj.SetActive(false);
-      pooledGameObjectsGroup.Add(obj);
+      var pooledObject = GameObject.Instantiate(baseGameObject);
+      pooledObject.transform.SetParent(parentObject.transform);
+      pooledObject.SetActive(false);
+      pooledGameObjectsGroup.Add(pooledObject);
     }
 
     _pooledObjects.Add(objectPoolGroupName, pooledGameObjectsGroup);
@@ -73,14 +73,14 @@ public class ObjectPooler : MonoBehaviour
   public GameObject GetPooledObject(string objectPoolGroupName)
   {
     // The group must already exist, so check ObjectExistsInPool first.
-    var objPoolGroup = _pooledObjects.FirstOrDefault(q => q.Key == objectPoolGroupName.ToString()).Value;
-    foreach (GameObject obj in objPoolGroup)
+    var objPoolGroup = _pooledObjects.FirstOrDefault(q => q.Key == objectPoolGroupName).Value;
+    foreach (GameObject pooledObject in objPoolGroup)
     {
       // Inactive means free. Callers claim an object by activating it and release it by
       // deactivating it.
-      if (obj.activeInHierarchy == false)
+      if (pooledObject.activeInHierarchy == false)
       {
-        return obj;
+        return pooledObject;
       }
     }
 
@@ -93,11 +93,11 @@ public class ObjectPooler : MonoBehaviour
       if (baseGameObject == null)
         return null;
 
-      var obj = GameObject.Instantiate(baseGameObject) as GameObject;
-      obj.transform.SetParent(_objectPoolsParent.FindChild(objectPoolGroupName + "s"));
-      obj.SetActive(false);
-      objPoolGroup.Add(obj);
-      return obj;
+      var pooledObject = GameObject.Instantiate(baseGameObject);
+      pooledObject.transform.SetParent(_objectPoolsParent.FindChild(objectPoolGroupName + "s"));
+      pooledObject.SetActive(false);
+      objPoolGroup.Add(pooledObject);
+      return pooledObject;
     }
 
     // With WillGrow off, an exhausted pool returns null.
@@ -106,7 +106,6 @@ public class ObjectPooler : MonoBehaviour
 
   public bool ObjectExistsInPool(string objectPoolGroupName)
   {
-    var exists = _pooledObjects.ContainsKey(objectPoolGroupName);
-    return exists;
+    return _pooledObjects.ContainsKey(objectPoolGroupName);
   }
 }
