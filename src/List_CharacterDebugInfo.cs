@@ -17,7 +17,7 @@ public class List_CharacterDebugInfo : MonoBehaviour
 
         foreach (Model_Character characterModel in allCharacters)
         {
-            Transform characterDebugInfoItem = Instantiate(ListItemCharacterDebugInfo, Vector2.zero, Quaternion.identity) as Transform;
+            Transform characterDebugInfoItem = Instantiate(ListItemCharacterDebugInfo, Vector2.zero, Quaternion.identity);
             // False keeps the prefab's local layout under the list instead of its world position.
             characterDebugInfoItem.SetParent(this.transform, false);
 

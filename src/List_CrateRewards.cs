@@ -43,9 +43,8 @@ public class List_CrateRewards : MonoBehaviour
 
         // After one second, crates open one at a time, 0.7 seconds apart, then the callback runs.
         crateOpenSequence.AppendInterval(1f);
-        foreach (var cate in _crates)
+        foreach (var crate in _crates)
         {
-            var crate = cate;
             crateOpenSequence.AppendCallback(() => { crate.AnimateCrateReward(); });
             crateOpenSequence.AppendInterval(.7f);
         }

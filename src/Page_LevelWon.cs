@@ -128,12 +128,12 @@ public class Page_LevelWon : MonoBehaviour
 		for (int i = 0; i < ClearLevelLetters.Length; i++)
 		{
 			_animateLetterSequence.AppendInterval(0.1f);
-			int ii = i;
-			_animateLetterSequence.AppendCallback(() => ClearLevelLetters[ii].gameObject.SetActive(true));
+			int letterIndex = i;
+			_animateLetterSequence.AppendCallback(() => ClearLevelLetters[letterIndex].gameObject.SetActive(true));
 			// From() makes each letter slide in from x = 850 to where it was placed, keeping its
 			// own y.
 			_animateLetterSequence.Append(ClearLevelLetters[i].DOAnchorPos(new Vector2(850, ClearLevelLetters[i].localPosition.y), 0.08f).From());
-			_animateLetterSequence.AppendCallback(() => ClearLevelLetters[ii].gameObject.SetActive(true));
+			_animateLetterSequence.AppendCallback(() => ClearLevelLetters[letterIndex].gameObject.SetActive(true));
 		}
 
 		// Pause
@@ -167,9 +167,9 @@ public class Page_LevelWon : MonoBehaviour
         _animateLetterSequence.AppendInterval(0.3f);
 
         // Find first time the player has cleared the level
-		var progress = Reg.Instance.QuestProgression.Any(q => q.QuestSaveKey == Reg.Instance.CurrentQuest.QuestSaveKey );
+		var questClearedBefore = Reg.Instance.QuestProgression.Any(q => q.QuestSaveKey == Reg.Instance.CurrentQuest.QuestSaveKey );
 
-        if (!progress)
+        if (!questClearedBefore)
         {
             _animateLetterSequence.Append(ModalClearReward.DOFade(1, 0.4f));
             _animateLetterSequence.AppendCallback(() => Panel_FirstClearBonus.gameObject.SetActive(true));
@@ -237,23 +237,23 @@ public class Page_LevelWon : MonoBehaviour
 		_rewardQuestExperience = Reg.Instance.CurrentQuest.ExperienceReward;
 		_rewardQuestBits = Reg.Instance.CurrentQuest.BitReward;
 		
-		int level = AttributeBodyMath.GetPlayerRankFromExperience(_originalPlayerExperience); // level before calcing bonus
+		int playerRank = AttributeBodyMath.GetPlayerRankFromExperience(_originalPlayerExperience); // rank before calcing bonus
         // Each Bits bonus is computed from the running total, so a later chest's bonus already
         // includes the earlier bonuses. The speed and no-continue chests pay only when they open,
         // on the conditions TriggerLevelWonAnimations checks.
         if (_rewardTypeCleared == Constants.RewardTypes.Bit)
         {
-            _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
+            _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(playerRank, _rewardQuestBits);
         }
 
         if (_rewardTypeSpeed == Constants.RewardTypes.Bit && Reg.Instance.NumberOfPlayerTurnsUsed <= Reg.Instance.CurrentQuest.MaxNumberOfTurnsForReward)
         {
-            _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
+            _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(playerRank, _rewardQuestBits);
         }
 
         if (_rewardTypeNoContinue == Constants.RewardTypes.Bit && !Reg.Instance.ContinueUsed)
         {
-            _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(level, _rewardQuestBits);
+            _rewardQuestBits += CharacterEvolutionMath.GetQuestSpecialBitReward(playerRank, _rewardQuestBits);
         }
 
 		QuestRewardBitsAquired.text = "+" + _rewardQuestBits;
@@ -273,9 +273,9 @@ public class Page_LevelWon : MonoBehaviour
 
         Reg.Instance.AddQuestToProgressSave(Reg.Instance.CurrentQuest.QuestSaveKey);
 
-        foreach (Guid guid in _unlcockedCharacterIDs)
+        foreach (Guid characterID in _unlcockedCharacterIDs)
         {
-            Reg.Instance.AddCharacterToProgressSave(guid, 0, 0);
+            Reg.Instance.AddCharacterToProgressSave(characterID, 0, 0);
         }
 
         Reg.Instance.Save();
