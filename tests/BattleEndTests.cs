@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 25-27: level won, player dies, pause; on the battle scene of tests/BattleScene.cs.</summary>
+/// <summary>Level won, player dies, pause; on the battle scene of tests/BattleScene.cs.</summary>
 public class BattleEndTests
 {
     // Starter profile, quest 1-3 with team 0, floor 1 placed; the spawner is left off so only the test draws Random.

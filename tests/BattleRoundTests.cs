@@ -7,7 +7,7 @@ using Xunit;
 using static BattleScene;
 
 /// <summary>
-/// Battle II (jobs 19-24): the round's attacks, deaths, heals, skills, enemy turns and floors, on the scene
+/// The round's attacks, deaths, heals, skills, enemy turns and floors, on the scene
 /// tests/BattleScene.cs builds. Each test enters a quest with the starter team (Fire Cap leads), places its own board
 /// and plays rounds through the countdown, the attack panels and the enemies' turns.
 /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The battle scene (GameScene) as Unity holds it, for the battle tests (jobs 16-27).
+/// The battle scene (GameScene) as Unity holds it, for the battle tests.
 /// - Boot(): the boot objects (TestWorld.Start: Reg, DatabaseManager, MessengerHelper), the SpriteContainer of blank
 ///   sprites registered before Reg wakes. Write the save then (reg.ResetProperties(); reg.Load(); ...; reg.Save()).
 /// - EnterFromMenu(campaign, quest, team): sets Reg as the menu leaves it; a BootController loads "GameScene", built

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 28: the small scripts, each on an object as a scene holds it.
+/// The small scripts, each on an object as a scene holds it.
 /// </summary>
 public class SmallScriptTests
 {
