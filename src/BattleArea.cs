@@ -31,7 +31,7 @@ public class BattleArea : MonoBehaviour
         // in the list or on screen.
         Reg.Instance.CurrentRoomEnemies.Clear();
 
-        foreach (var t in EnemyGameObjects) t.gameObject.SetActive(false);
+        foreach (var enemyObject in EnemyGameObjects) enemyObject.gameObject.SetActive(false);
 
         for (var i = 0; i < currentRoom.Enemies.Count; i++)
         {
@@ -59,15 +59,15 @@ public class BattleArea : MonoBehaviour
         }
     }
 
-    private void SetEnemyAtPosition(int i, Model_Character characterModel, Transform[] listToAssign,
+    private void SetEnemyAtPosition(int enemyIndex, Model_Character characterModel, Transform[] listToAssign,
         int turnNumber, bool isBoss, float scale)
     {
-        // The enemy object slot and the position point both use index i, so each array needs at
+        // The enemy object slot and the position point both use enemyIndex, so each array needs at
         // least as many entries as the room's enemy count.
-        EnemyGameObjects[i].transform.position = listToAssign[i].position;
-        EnemyGameObjects[i].transform.localScale = new Vector3(scale, scale);
-        EnemyGameObjects[i].GetComponent<Entity_Enemy>().SetEnemyCharacter(characterModel, i, turnNumber, isBoss);
-        Reg.Instance.CurrentRoomEnemies.Add(EnemyGameObjects[i].GetComponent<Entity_Enemy>());
+        EnemyGameObjects[enemyIndex].transform.position = listToAssign[enemyIndex].position;
+        EnemyGameObjects[enemyIndex].transform.localScale = new Vector3(scale, scale);
+        EnemyGameObjects[enemyIndex].GetComponent<Entity_Enemy>().SetEnemyCharacter(characterModel, enemyIndex, turnNumber, isBoss);
+        Reg.Instance.CurrentRoomEnemies.Add(EnemyGameObjects[enemyIndex].GetComponent<Entity_Enemy>());
     }
 
     /// <summary>

@@ -357,20 +357,20 @@ public class GameScene_InterfaceManager : MonoBehaviour
         mainSequence.OnComplete(() =>
         {
             // End the player's turn - submit the attacks
-            var buffer = DOTween.Sequence();
+            var releaseSequence = DOTween.Sequence();
 
             // If the player is still dragging a gem line when time runs out, a finger release is
             // simulated at the last gem so the partial line counts. The 0.5s wait lets it reach
             // the attack queue before playback.
             if (Reg.Instance.CurrentBallsInLine.Count > 0)
             {
-                buffer.AppendCallback(() =>
+                releaseSequence.AppendCallback(() =>
                 {
                     var position = Reg.Instance.CurrentBallsInLine.Last().transform.position;
                     GameManager.Instance.SimulateFingerReleased(position);
                 });
-                buffer.AppendInterval(0.5f);
-                buffer.AppendCallback(() => { EndPlayerRoundCountdown(); });
+                releaseSequence.AppendInterval(0.5f);
+                releaseSequence.AppendCallback(() => { EndPlayerRoundCountdown(); });
             }
             else
             {
