@@ -77,7 +77,7 @@ public class ListItem_TeamSlot : MonoBehaviour
         Reg.Instance.CurrentTeamSlotNumberOpen = _slotNumber;
 
         // Saves the page to return to, so the character picker can come back to this team page.
-        MenuScene_InterfaceManager.Instance.SetCharacterListConfig(_returnPage, 1);
+        MenuScene_InterfaceManager.Instance.SetCharacterListConfig(_returnPage, Constants.CharacterListActionTypes.ConfirmCharacterSwitch);
         MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Characters_Home);
     }
 
