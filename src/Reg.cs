@@ -478,7 +478,7 @@ public class Reg : MonoBehaviour
 
         //INITIAL EXTRAS
         PlayerAccountProgression.ExperienceGained = 0;
-        PlayerAccountProgression.CurrentEnergy = 10;
+        PlayerAccountProgression.CurrentEnergy = Constants.BalancingNumbers.StartingPlayerEnergy;
         PlayerAccountProgression.TicksLastEnergyUpdate = DateTime.Now.Ticks;
         // A fresh start gets 1200 bits, while AppCurrencyReset and the deserializing default use
         // 1000.
@@ -491,7 +491,7 @@ public class Reg : MonoBehaviour
 
 	private List<Model_Character> DEVMODE_GetOneOfEachStartingCharacter()
 	{
-		var startingList = DatabaseManager.Instance.GetAllCharacters().Where(q => 
+		return DatabaseManager.Instance.GetAllCharacters().Where(q => 
 			q.CharacterID == new Guid("87cc0517-8227-4e3c-8b98-77d6fb105d0d") || 
 			q.CharacterID == new Guid("6dfa0859-5b0d-4588-b8f9-f2e47e453008") || 
 			q.CharacterID == new Guid("7254590a-1bac-4180-b8b7-1edd6cc130a8") ||
@@ -509,23 +509,20 @@ public class Reg : MonoBehaviour
 			q.CharacterID == new Guid("f3a79f1e-9d63-40f9-befc-ac9601f5577e") ||
 			q.CharacterID == new Guid("c14c6194-1832-43f2-9a0c-9563202dce0f") ||
 			q.CharacterID == new Guid("be40d5fe-be7b-453f-9a00-6185338aa7cf")).ToList();
-		return startingList;
 	}
 
 	private List<Model_Character> DEVMODE_GetAllStartingCharacters()
     {
-		var startingList = DatabaseManager.Instance.GetAllCharacters().ToList();
-		return startingList;
+		return DatabaseManager.Instance.GetAllCharacters().ToList();
     }
 
 	private List<Model_Character> DEVMODE_GetOnlyStartingTeamCharacters()
     {
-		var startingList = DatabaseManager.Instance.GetAllCharacters().Where(q => 
+		return DatabaseManager.Instance.GetAllCharacters().Where(q => 
 			q.CharacterID != new Guid("558e1285-236c-427e-890d-cc0ed6732af3") && 
 			q.CharacterID != new Guid("276589cd-63a9-44fe-b5d8-858026486a40") && 
 			q.CharacterID != new Guid("70daa357-447e-4635-aa9c-3d6af99bda60")  &&
 			q.CharacterID != new Guid("8a5f84d3-f780-44b9-9d73-6668ff08fb42") ).ToList();
-		return startingList;
     }
 
 	/// <summary>
