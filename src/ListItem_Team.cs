@@ -23,7 +23,7 @@ public class ListItem_Team : MonoBehaviour
         for (int index = 0; index < 4; index++)
         {
             //Create slot
-            Transform teamListCompactItem = Instantiate(ListItemTeamCompactPrefab, this.transform.position, Quaternion.identity) as Transform;
+            Transform teamListCompactItem = Instantiate(ListItemTeamCompactPrefab, this.transform.position, Quaternion.identity);
             // Parented before the slot setters run, because SetSlotNumber reads the List_Team two
             // levels up.
             teamListCompactItem.SetParent(this.transform);

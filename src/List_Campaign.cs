@@ -16,7 +16,7 @@ public class List_Campaign : MonoBehaviour
 
         foreach (Model_Campaign campaignModel in allCampaigns)
         {
-            Transform campaignItem = Instantiate(CampaignItemPrefab, this.transform.position, Quaternion.identity) as Transform;
+            Transform campaignItem = Instantiate(CampaignItemPrefab, this.transform.position, Quaternion.identity);
             campaignItem.SetParent(this.transform, false);
 
             //Check if campaign is unlocked
