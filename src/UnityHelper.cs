@@ -111,9 +111,8 @@ public static class UnityHelper
         {
             return someList.FirstOrDefault();
         }
-        int rand = RandomRollInclusive(0, someList.Count - 1);
-        T retObject = someList.Skip(rand).Take(1).First();
-        return retObject;
+        int randomIndex = RandomRollInclusive(0, someList.Count - 1);
+        return someList.Skip(randomIndex).Take(1).First();
     }
 
     public static IEnumerable<T> GetRandomItemsFromList<T>(this IEnumerable<T> source, int count)
@@ -152,8 +151,7 @@ public static class UnityHelper
 
     public static float GetPercentageOfNumber(float original, float percentage)
     {
-        float val = original * (percentage / 100.0f);
-        return val;
+        return original * (percentage / 100.0f);
     }
 
     /// <summary>
@@ -168,21 +166,18 @@ public static class UnityHelper
     {
         // For example, 5 and 10 give 50. A wholeNumber of 0 gives infinity or NaN, and
         // Mathf.RoundToInt turns that into an undefined int.
-        var result = Mathf.RoundToInt((fraction * 100.0f) / wholeNumber);
-        return result;
+        return Mathf.RoundToInt((fraction * 100.0f) / wholeNumber);
     }
 
     public static bool IsSoundPlaying(string groupName)
     {
-        bool result = MasterAudio.GetAllPlayingVariations().Any(q => q.SoundGroupName == groupName);
-        return result;
+        return MasterAudio.GetAllPlayingVariations().Any(q => q.SoundGroupName == groupName);
     }
 
     public static Vector2 GetWorldPostionFromCanvas(Camera canvasCamera, Camera worldCamera, Transform targetPosition)
     {
-        Vector2 vec = canvasCamera.WorldToScreenPoint(targetPosition.TransformPoint(Vector3.zero));
-        Vector2 pos = worldCamera.ScreenToWorldPoint(vec);
-        return pos;
+        Vector2 screenPoint = canvasCamera.WorldToScreenPoint(targetPosition.TransformPoint(Vector3.zero));
+        return worldCamera.ScreenToWorldPoint(screenPoint);
     }
 
     public static int GetWeekOfYear()
@@ -191,8 +186,7 @@ public static class UnityHelper
         var date = System.DateTime.Now;
         // Weeks start on Monday, and week 1 is the one holding 1 January; the calendar comes from
         // the device's current culture.
-        var week = culture.Calendar.GetWeekOfYear(date, CalendarWeekRule.FirstDay, DayOfWeek.Monday);
-        return week;
+        return culture.Calendar.GetWeekOfYear(date, CalendarWeekRule.FirstDay, DayOfWeek.Monday);
     }
 
     public static string GetCommaDelimitedNumber(int number)
