@@ -261,11 +261,10 @@ public class MenuScene_InterfaceManager : MonoBehaviour
         if (Reg.Instance.PlayerAccountProgression.CurrentEnergy == maxEnergy)
             ticksForNextEnergyTextValue = 0;
 
-        TimeSpan ts2 = TimeSpan.FromTicks(ticksForNextEnergyTextValue);
+        TimeSpan timeToNextEnergy = TimeSpan.FromTicks(ticksForNextEnergyTextValue);
         // TotalMinutes is cast rather than using Minutes, so the minute value is not wrapped at
         // 60.
-        string secondsLeft = string.Format("{0}m {1}s", (int)ts2.TotalMinutes, ts2.Seconds);
-        PlayerTimeToNextEnergy.text = secondsLeft;
+        PlayerTimeToNextEnergy.text = string.Format("{0}m {1}s", (int)timeToNextEnergy.TotalMinutes, timeToNextEnergy.Seconds);
     }
 
     // Show Window Modal
