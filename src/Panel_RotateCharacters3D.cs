@@ -125,25 +125,25 @@ public class Panel_RotateCharacters3D : MonoBehaviour
 
     public void DragEvent(BaseEventData eventData)
     {
-        Vector2 pointerPos = ((PointerEventData)eventData).delta;
+        Vector2 pointerDelta = ((PointerEventData)eventData).delta;
 
         // Speed is the gap between this delta and the negated previous delta. For example, a
         // stored -5 and a delta of 3 give 8, which turns the model 0.8 degrees.
-        _lastPointerDifferenceX = Mathf.Abs(_lastPointerDeltaX - pointerPos.x);
+        _lastPointerDifferenceX = Mathf.Abs(_lastPointerDeltaX - pointerDelta.x);
 
-        if (_lastPointerDeltaX < pointerPos.x)
+        if (_lastPointerDeltaX < pointerDelta.x)
         {
             _lastMoveDirection = -1;
             ElementToSpin.Rotate(Vector3.up, -(_lastPointerDifferenceX / 10f));
         }
-        if (_lastPointerDeltaX > pointerPos.x)
+        if (_lastPointerDeltaX > pointerDelta.x)
         {
             _lastMoveDirection = 1;
             ElementToSpin.Rotate(Vector3.up, (_lastPointerDifferenceX / 10f));
         }
 
-        _lastPointerDeltaX = -pointerPos.x;
-        float rotateTo = GetClosestRotationFromInput();
+        _lastPointerDeltaX = -pointerDelta.x;
+        GetClosestRotationFromInput();
     }
 
     public void ReleaseEvent(BaseEventData eventData)
