@@ -30,18 +30,18 @@ public class List_Team : MonoBehaviour
         // Party numbers are 0 to 5, matching the TeamID values in Reg.Instance.CharacterTeams.
         for (int i = 0; i < 6; i++)
         {
-            Transform go = Instantiate(ListTeamCompactPrefab, transform.position, Quaternion.identity);
-            go.SetParent(transform, false);
-            go.GetComponent<RectTransform>().localPosition = Vector2.zero;
+            Transform teamPanel = Instantiate(ListTeamCompactPrefab, transform.position, Quaternion.identity);
+            teamPanel.SetParent(transform, false);
+            teamPanel.GetComponent<RectTransform>().localPosition = Vector2.zero;
 
-            var rectTransFormOfPanel = go.GetComponent<RectTransform>();
-            var listTeamComponent = go.GetComponent<ListItem_Team>();
+            var rectTransFormOfPanel = teamPanel.GetComponent<RectTransform>();
+            var listTeamComponent = teamPanel.GetComponent<ListItem_Team>();
             listTeamComponent.SetTeamNumber(i);
             // Panel i starts at x = 800 * i, so party 3 sits at 2400 and moves into view after
             // three right-arrow presses.
             rectTransFormOfPanel.anchoredPosition = new Vector3(800 * i, rectTransFormOfPanel.anchoredPosition.y);
-            go.gameObject.SetActive(true);
-            _teamLists.Add(go);
+            teamPanel.gameObject.SetActive(true);
+            _teamLists.Add(teamPanel);
 
             listTeamComponent.GenerateTeamSlots(ReturnPage);
         }
@@ -64,11 +64,11 @@ public class List_Team : MonoBehaviour
 
             if (ButtonClearTeamCanvasGroup != null)
             {
-                Button cancelBtn = ButtonClearTeamCanvasGroup.gameObject.GetComponent<Button>();
+                Button clearTeamButton = ButtonClearTeamCanvasGroup.gameObject.GetComponent<Button>();
 
                 // The clear-team button is enabled only away from the first party, and
                 // Button_ArrowLeft disables it again on return to index 0.
-                if (_currentPanelIndex > 0 && !cancelBtn.interactable)
+                if (_currentPanelIndex > 0 && !clearTeamButton.interactable)
                 {
                     ButtonClearTeamCanvasGroup.DOFade(1, .2f);
                     ButtonClearTeamCanvasGroup.gameObject.GetComponent<Button>().interactable = true;
@@ -105,9 +105,9 @@ public class List_Team : MonoBehaviour
 
             if (ButtonClearTeamCanvasGroup != null)
             {
-                Button cancelBtn = ButtonClearTeamCanvasGroup.gameObject.GetComponent<Button>();
+                Button clearTeamButton = ButtonClearTeamCanvasGroup.gameObject.GetComponent<Button>();
 
-                if (_currentPanelIndex == 0 && cancelBtn.interactable)
+                if (_currentPanelIndex == 0 && clearTeamButton.interactable)
                 {
                     ButtonClearTeamCanvasGroup.DOFade(.5f, .2f);
                     ButtonClearTeamCanvasGroup.gameObject.GetComponent<Button>().interactable = false;
@@ -143,10 +143,10 @@ public class List_Team : MonoBehaviour
 
         // Toggling each panel off and on runs its enable logic again, so it redraws from the
         // updated team data.
-        foreach (var gridSquad in _teamLists)
+        foreach (var teamPanel in _teamLists)
         {
-            gridSquad.gameObject.SetActive(false);
-            gridSquad.gameObject.SetActive(true);
+            teamPanel.gameObject.SetActive(false);
+            teamPanel.gameObject.SetActive(true);
         }
     }
 
