@@ -80,12 +80,12 @@ public class List_Characters : MonoBehaviour
             data.CharacterLevel = AttributeBodyMath.GetLevelFromExperience(characterProgression[i].ExperienceGained, characters[i].EvolutionLevel, characters[i].MaxLevel);
 
 
-            Transform go = Instantiate(ListItemCharacterPrefab, transform.position, Quaternion.identity);
-            go.SetParent(transform, false);
-            go.gameObject.SetActive(true);
-            _gridSquares.Add(go.gameObject);
+            Transform gridSquare = Instantiate(ListItemCharacterPrefab, transform.position, Quaternion.identity);
+            gridSquare.SetParent(transform, false);
+            gridSquare.gameObject.SetActive(true);
+            _gridSquares.Add(gridSquare.gameObject);
 
-            go.GetComponent<ListItem_Character>().SetCharacter(data);
+            gridSquare.GetComponent<ListItem_Character>().SetCharacter(data);
         }
     }
 

@@ -20,10 +20,10 @@ public class List_Quest : MonoBehaviour
         // quests would index past the pool.
         for (int i = 0; i < 10; i++)
         {
-            Transform go = Instantiate(ListItemQuestPrefab, transform.position, Quaternion.identity);
-            go.SetParent(transform, false);
-            go.gameObject.SetActive(true);
-            _questListItems.Add(go.GetComponent<ListItem_Quest>());
+            Transform questItem = Instantiate(ListItemQuestPrefab, transform.position, Quaternion.identity);
+            questItem.SetParent(transform, false);
+            questItem.gameObject.SetActive(true);
+            _questListItems.Add(questItem.GetComponent<ListItem_Quest>());
         }
     }
 
