@@ -18,10 +18,10 @@ public class Button_CharacterListEnhance : MonoBehaviour
 			MenuScene_InterfaceManager.Instance.SetCharacterListInstructions("Choose Base Material");
 
 			// Filter by list
-			var fighters = DatabaseManager.Instance.GetAllCharacters().Where(q => q.CharacterClass == Constants.CharacterClasses.EvolutionMaterial || q.CharacterClass == Constants.CharacterClasses.ExperienceMaterial || q.CharacterClass == Constants.CharacterClasses.SocketMaterial).ToList();
-			foreach (var fighter in fighters)
+			var materials = DatabaseManager.Instance.GetAllCharacters().Where(q => q.CharacterClass == Constants.CharacterClasses.EvolutionMaterial || q.CharacterClass == Constants.CharacterClasses.ExperienceMaterial || q.CharacterClass == Constants.CharacterClasses.SocketMaterial).ToList();
+			foreach (var material in materials)
 			{
-				MenuScene_InterfaceManager.Instance.AddCharacterClassFilter(fighter.CharacterClass);
+				MenuScene_InterfaceManager.Instance.AddCharacterClassFilter(material.CharacterClass);
 			}
 			MenuScene_InterfaceManager.Instance.RequestNavigationPage(MenuScene_InterfaceManager.Instance.Page_Characters_Home); 
 		});
