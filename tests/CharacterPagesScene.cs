@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The part of CharacterMenuScene that the character list, detail, team, campaign and quest pages
 /// need, built as the scene and its prefabs join them, and booted through BootController. Pages
-/// these jobs don't reach are empty objects.
+/// these tests don't reach are empty objects.
 /// </summary>
 public sealed class CharacterPagesScene
 {
