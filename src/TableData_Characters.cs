@@ -42,7 +42,7 @@ public class TableData_Characters
     public void CreateFakeDatabaseData()
     {
         //Character 1
-        string cap = "87cc0517-8227-4e3c-8b98-77d6fb105d0d";
+        string capForm1 = "87cc0517-8227-4e3c-8b98-77d6fb105d0d";
         string capName = "Fire Cap";
         int capRarity = 1;
         int capColour = 0;
@@ -58,61 +58,61 @@ public class TableData_Characters
         string capNextForm = "558e1285-236c-427e-890d-cc0ed6732af3";
         // The list holds the IDs of the evolution materials this form needs. This ID matches the
         // "Red Evolver" entry created further down.
-        this.CreateCharacter(cap, capName, capRarity, capColour, capClass, capMaxLevel, capTier, capEvolutionRequirement, capP, capG, capPreviousForm, capNextForm, new List<Guid> {
+        this.CreateCharacter(capForm1, capName, capRarity, capColour, capClass, capMaxLevel, capTier, capEvolutionRequirement, capP, capG, capPreviousForm, capNextForm, new List<Guid> {
             new Guid("adc8d39a-34f5-4fb4-b017-188f2fe1be1c"),
         });
 
         //Character 2
-        string morrisState = "558e1285-236c-427e-890d-cc0ed6732af3";
-        string morrisName = "Fire Cap Resonator";
-        int morrisRarity = 2;
-        int morrisColour = 0;
-        int morrisClass = 1;
-        int morrisMaxLevel = 20;
-        int morrisTier = 1;
-        int morrisEvolutionRequirement = 2;
-        string morrisP = typeof(PSkill_1).Name;
-        string morrisG = typeof(GSkill_1).Name;
-        string morrisPreviousForm = "87cc0517-8227-4e3c-8b98-77d6fb105d0d";
+        string capForm2 = "558e1285-236c-427e-890d-cc0ed6732af3";
+        string capName2 = "Fire Cap Resonator";
+        int capRarity2 = 2;
+        int capColour2 = 0;
+        int capClass2 = 1;
+        int capMaxLevel2 = 20;
+        int capTier2 = 1;
+        int capEvolutionRequirement2 = 2;
+        string capP2 = typeof(PSkill_1).Name;
+        string capG2 = typeof(GSkill_1).Name;
+        string capPreviousForm2 = "87cc0517-8227-4e3c-8b98-77d6fb105d0d";
         // Guid.Empty marks the end of this chain.
-        string morrisNextForm = Guid.Empty.ToString();
-        this.CreateCharacter(morrisState, morrisName, morrisRarity, morrisColour, morrisClass, morrisMaxLevel, morrisTier, morrisEvolutionRequirement, morrisP, morrisG, morrisPreviousForm, morrisNextForm);
+        string capNextForm2 = Guid.Empty.ToString();
+        this.CreateCharacter(capForm2, capName2, capRarity2, capColour2, capClass2, capMaxLevel2, capTier2, capEvolutionRequirement2, capP2, capG2, capPreviousForm2, capNextForm2);
 
 
 
         //Character 3A
-        string morris = "6dfa0859-5b0d-4588-b8f9-f2e47e453008";
-        string morrisName2 = "Revitalized Morris";
-        int morrisRarity2 = 1;
-        int morrisColour2 = 1;
-        int morrisClass2 = 2;
-        int morrisMaxLevel2 = 10;
-        int morrisTier2 = 1;
-        int morrisEvolutionRequirement2 = 1;
-        string morrisP2 = typeof(PSkill_2).Name;
-        string morrisG2 = typeof(GSkill_2).Name;
-        string morrisPreviousForm2 = Guid.Empty.ToString();
-        string morrisNextForm2 = "276589cd-63a9-44fe-b5d8-858026486a40";
+        string morrisForm1 = "6dfa0859-5b0d-4588-b8f9-f2e47e453008";
+        string morrisName = "Revitalized Morris";
+        int morrisRarity = 1;
+        int morrisColour = 1;
+        int morrisClass = 2;
+        int morrisMaxLevel = 10;
+        int morrisTier = 1;
+        int morrisEvolutionRequirement = 1;
+        string morrisP = typeof(PSkill_2).Name;
+        string morrisG = typeof(GSkill_2).Name;
+        string morrisPreviousForm = Guid.Empty.ToString();
+        string morrisNextForm = "276589cd-63a9-44fe-b5d8-858026486a40";
         // This evolution material ID is the same value used as the ID of the entry created by
         // Character 4B.
-        this.CreateCharacter(morris, morrisName2, morrisRarity2, morrisColour2, morrisClass2, morrisMaxLevel2, morrisTier2, morrisEvolutionRequirement2, morrisP2, morrisG2, morrisPreviousForm2, morrisNextForm2, new List<Guid> {
+        this.CreateCharacter(morrisForm1, morrisName, morrisRarity, morrisColour, morrisClass, morrisMaxLevel, morrisTier, morrisEvolutionRequirement, morrisP, morrisG, morrisPreviousForm, morrisNextForm, new List<Guid> {
             new Guid("70daa357-447e-4635-aa9c-3d6af99bda60")
         });
 
         //Character 3B
-        string morrisState2 = "276589cd-63a9-44fe-b5d8-858026486a40";
-        string morrisName22 = "Revitalized Morris Type G";
-        int morrisRarity22 = 2;
-        int morrisColour22 = 1;
-        int morrisClass22 = 2;
-        int morrisMaxLevel22 = 20;
-        int morrisTier22 = 1;
-        int morrisEvolutionRequirement22 = 2;
-        string morrisP22 = typeof(PSkill_2).Name;
-        string morrisG22 = typeof(GSkill_2).Name;
-        string morrisPreviousForm22 = "6dfa0859-5b0d-4588-b8f9-f2e47e453008";
-        string morrisNextForm22 = Guid.Empty.ToString();
-        this.CreateCharacter(morrisState2, morrisName22, morrisRarity22, morrisColour22, morrisClass22, morrisMaxLevel22, morrisTier22, morrisEvolutionRequirement22, morrisP22, morrisG22, morrisPreviousForm22, morrisNextForm22);
+        string morrisForm2 = "276589cd-63a9-44fe-b5d8-858026486a40";
+        string morrisName2 = "Revitalized Morris Type G";
+        int morrisRarity2 = 2;
+        int morrisColour2 = 1;
+        int morrisClass2 = 2;
+        int morrisMaxLevel2 = 20;
+        int morrisTier2 = 1;
+        int morrisEvolutionRequirement2 = 2;
+        string morrisP2 = typeof(PSkill_2).Name;
+        string morrisG2 = typeof(GSkill_2).Name;
+        string morrisPreviousForm2 = "6dfa0859-5b0d-4588-b8f9-f2e47e453008";
+        string morrisNextForm2 = Guid.Empty.ToString();
+        this.CreateCharacter(morrisForm2, morrisName2, morrisRarity2, morrisColour2, morrisClass2, morrisMaxLevel2, morrisTier2, morrisEvolutionRequirement2, morrisP2, morrisG2, morrisPreviousForm2, morrisNextForm2);
 
 
 
