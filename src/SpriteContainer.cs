@@ -6,10 +6,10 @@ public class SpriteContainer : ScriptableObject
     public List<Sprite> AllSprites;
     private string _objectName = "SpriteContainer";
 
-    public void AddSprites(List<Sprite> _allSprites)
+    public void AddSprites(List<Sprite> allSprites)
     {
         // Keeps the caller's list itself rather than a copy.
-        AllSprites = _allSprites;
+        AllSprites = allSprites;
     }
 
     public List<Sprite> GetSprites()

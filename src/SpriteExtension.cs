@@ -4,16 +4,16 @@ using UnityEngine.UI;
 
 public static class SpriteExtension
 {
-  public static void SetSprite(this SpriteRenderer sprite, string spriteName)
+  public static void SetSprite(this SpriteRenderer spriteRenderer, string spriteName)
   {
     // Names must match exactly. An unknown name leaves the renderer with no sprite, because
     // FirstOrDefault gives null.
-    sprite.sprite = Reg.Instance.SpriteResources.FirstOrDefault(q => q.name == spriteName);
+    spriteRenderer.sprite = Reg.Instance.SpriteResources.FirstOrDefault(q => q.name == spriteName);
   }
 
-  public static void SetSprite(this Image sprite, string spriteName)
+  public static void SetSprite(this Image image, string spriteName)
   {
-    sprite.sprite = Reg.Instance.SpriteResources.FirstOrDefault(q => q.name == spriteName);
+    image.sprite = Reg.Instance.SpriteResources.FirstOrDefault(q => q.name == spriteName);
   }
 
 }
