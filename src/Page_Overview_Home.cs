@@ -118,9 +118,9 @@ public sealed class Page_Overview_Home : BaseNavigationPage
 
         // A missing key yields a default pair whose Value is null, so an empty slot takes the
         // empty-panel branch below.
-        var result = _teamCharacters.FirstOrDefault(q => q.Key == position);
+        var slotEntry = _teamCharacters.FirstOrDefault(q => q.Key == position);
 
-        if (result.Value == null)
+        if (slotEntry.Value == null)
         {
             _currentSelectedCharacter = null;
             EmptyCharacterSlotPanel.gameObject.SetActive(true);
@@ -128,8 +128,8 @@ public sealed class Page_Overview_Home : BaseNavigationPage
         }
         else
         {
-            _currentSelectedCharacter = result.Value;
-            _panelCharacterStats.SetCharacter(result.Value);
+            _currentSelectedCharacter = slotEntry.Value;
+            _panelCharacterStats.SetCharacter(slotEntry.Value);
             EmptyCharacterSlotPanel.gameObject.SetActive(false);
             FullCharacterSlotPanel.gameObject.SetActive(true);
         }
