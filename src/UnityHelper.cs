@@ -50,20 +50,20 @@ public static class UnityHelper
         {
             // Scans the whole buffer rather than just the hit count; entries left unfilled have a
             // null collider and are skipped.
-            for (int count = 0; count < raycastHit2D.Length; count++)
+            for (int hitIndex = 0; hitIndex < raycastHit2D.Length; hitIndex++)
             {
-                if (raycastHit2D[count].collider == null)
+                if (raycastHit2D[hitIndex].collider == null)
                 {
                     continue;
                 }
                 // An empty or null tag means the first hit is returned.
                 if (String.IsNullOrEmpty(tag))
                 {
-                    return raycastHit2D[count].collider.gameObject;
+                    return raycastHit2D[hitIndex].collider.gameObject;
                 }
-                if (raycastHit2D[count].collider.tag == tag)
+                if (raycastHit2D[hitIndex].collider.tag == tag)
                 {
-                    return raycastHit2D[count].collider.gameObject;
+                    return raycastHit2D[hitIndex].collider.gameObject;
                 }
             }
         }
@@ -81,15 +81,15 @@ public static class UnityHelper
             pointB: collider2D.bounds.max,
             layerMask: 1 << UnityEngine.LayerMask.NameToLayer(layermask));
 
-        for (int count = 0; count < entities.Length; count++)
+        for (int entityIndex = 0; entityIndex < entities.Length; entityIndex++)
         {
             if (String.IsNullOrEmpty(tag))
             {
-                return entities[count].gameObject;
+                return entities[entityIndex].gameObject;
             }
-            if (entities[count].tag == tag)
+            if (entities[entityIndex].tag == tag)
             {
-                return entities[count].gameObject;
+                return entities[entityIndex].gameObject;
             }
         }
 
